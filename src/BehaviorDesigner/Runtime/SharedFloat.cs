@@ -1,0 +1,8 @@
+namespace BehaviorDesigner.Runtime
+{
+    [System.Serializable]
+    public class SharedFloat : SharedVariable<float>
+    {
+        public static implicit operator SharedFloat(float value) { return new SharedFloat { Value = value }; }
+    }
+}

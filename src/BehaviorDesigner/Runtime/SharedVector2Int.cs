@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace BehaviorDesigner.Runtime
+{
+    [System.Serializable]
+    public class SharedVector2Int : SharedVariable<Vector2Int>
+    {
+        public static implicit operator SharedVector2Int(Vector2Int value) { return new SharedVector2Int { mValue = value }; }
+    }
+}

@@ -1,0 +1,24 @@
+using BehaviorDesigner.Runtime.Tasks;
+using UnityEngine;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks.Movement;
+
+namespace BelowTheStone.Ai
+{
+    [BehaviorDesigner.Runtime.Tasks.TaskName("Random Vector2")]
+    [BehaviorDesigner.Runtime.Tasks.TaskCategory("Below The Stone")]
+    public class RandomVector2 : Action
+    {
+        [SerializeField]
+        private CharacterMover characterController;
+
+        public SharedVector2 targetPoint;
+
+       public override TaskStatus OnUpdate()
+        {
+            characterController.TargetPosition = targetPoint.Value;
+
+            return TaskStatus.Success;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace BelowTheStone
+{
+    class DeprecatedLogicException : Exception
+    {
+        public DeprecatedLogicException(string message) : base(message) { }
+    }
+}

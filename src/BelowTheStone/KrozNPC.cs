@@ -1,0 +1,10 @@
+using BelowTheStone;
+using UnityEngine;
+
+namespace BelowTheStone
+{
+    public class KrozNPC : MonoBehaviour
+    {
+
+    }
+}

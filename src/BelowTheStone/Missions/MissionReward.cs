@@ -1,0 +1,9 @@
+using JetBrains.Annotations;
+using UnityEngine;
+
+namespace BelowTheStone.Missions
+{
+    public class MissionReward
+    {
+    }
+}

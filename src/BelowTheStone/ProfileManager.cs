@@ -1,0 +1,118 @@
+using UnityEngine;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.IO;
+
+namespace BelowTheStone
+{
+    public static class ProfileManager
+    {
+        static PlayerProfile[] profiles = new PlayerProfile[3];
+        static PlayerProfile active = null;
+
+        public static PlayerProfile GetPlayerProfile(int index)
+        {
+            if (index < 0 || index >= profiles.Length)
+                return null;
+
+            return profiles[index];
+        }
+
+        public static PlayerProfile ActiveProfile 
+        {
+            get { return active; }
+        }
+
+        public static void Initialize()
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                string path = GetProfilePath(i);
+
+                if (File.Exists(path))
+                    profiles[i] = LoadProfile(path);
+            }
+        }
+
+        public static string GetProfilePath(int index)
+        {
+            string name = GameDefines.ProfileName + (index + 1).ToString() + ".dat";
+            return GameDefines.PathProfiles + "/" + name;
+        }
+
+        public static void SetActiveProfile(PlayerProfile profile)
+        {
+            active = profile;
+            Game.SessionData.Clear();
+            Game.SessionData.LoadDataFromPlayerProfile(profile);
+        }
+
+        public static PlayerProfile LoadProfile(string path)
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            FileStream file = File.Open(path, FileMode.Open);
+            
+            PlayerProfile profile = (PlayerProfile)formatter.Deserialize(file);
+            file.Close();
+            Debug.Log("Profile loaded!");
+            return profile;
+        }
+
+        public static void SaveActiveProfile() 
+        {
+            if (active == null)
+                return;
+
+            SaveProfile(ProfileIndex(active), false);
+        }
+
+        static int ProfileIndex(PlayerProfile profile) 
+        {
+            if (profile == null)
+                return -1;
+
+            for (int i = 0; i < profiles.Length; i++) 
+			{
+                if (profiles[i] == active)
+                    return i;
+            }
+
+            return -1;
+        }
+
+        static void SaveProfile(int index, bool empty)
+        {
+            if (profiles[index] == null)
+                return;
+
+			PlayerProfile profile = profiles[index];
+            string path = GetProfilePath(index);
+
+            if (!empty)
+			{
+                profile.FromSessionData(Game.SessionData);
+            }
+
+            BinaryFormatter formatter = new BinaryFormatter();
+            FileStream file = File.Create(path);
+
+            formatter.Serialize(file, profile);
+
+            Debug.Log("Profile saved!");
+            file.Close();
+        }
+
+        public static void CreateEmptyProfile(int index)
+        {
+            profiles[index] = new PlayerProfile();
+            profiles[index].SetCharacterName("Dwarf");
+
+            SaveProfile(index, empty: true);
+        }
+
+        public static void DeleteProfile(int index)
+        {
+            File.Delete(GetProfilePath(index));
+            profiles[index] = null;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using BelowTheStone;
+using UnityEngine;
+
+public class Hitbox : MonoBehaviour
+{
+	public DamageReciever damageReceiver;
+}

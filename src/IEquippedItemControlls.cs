@@ -1,0 +1,7 @@
+public interface IEquippedItemControlls
+{ 
+    void InitControlls(BTSControlls btsControlls);
+    void DisableControlls();
+
+    public void OnUpdateControlls() { }
+}

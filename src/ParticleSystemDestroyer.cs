@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class ParticleSystemDestroyer : MonoBehaviour
+{
+    private ParticleSystem[] prtSys;
+    
+    void Awake()
+    {
+        prtSys = GetComponentsInChildren<ParticleSystem>();
+    }
+
+    void Update()
+    {
+        bool allPartSysStopped = true;
+
+        foreach (ParticleSystem ps in prtSys)
+        {
+            if (!ps)
+            {
+                allPartSysStopped = true;
+                break;
+            }
+            allPartSysStopped &= ps.isStopped;
+        }
+
+        if (allPartSysStopped)
+        {
+            Destroy(transform.root.gameObject);
+        }
+    }
+}
