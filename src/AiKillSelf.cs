@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using BelowTheStone;
 
 public class AiKillSelf : BehaviorDesigner.Runtime.Tasks.Action
 {

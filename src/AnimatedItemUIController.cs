@@ -9,7 +9,7 @@
 using System;
 using System.Collections.Generic;
 using BelowTheStone.InventorySystem;
-using BelowTheStone.InventorySystem.Components;
+using BelowTheStone;
 using UnityEngine;
 using UnityEngine.UI;
 

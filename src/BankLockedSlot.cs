@@ -91,7 +91,7 @@ public class BankLockedSlot : MonoBehaviour, IPointerClickHandler, IPointerEnter
     
     public void Click() {
         if (Game.SessionData.BankGold >= unlockCost) {
-            MessageBox.ShowConfirmation("unlocking bank slot", "Do you want to unlock extra bank slot for " + unlockCost + "<sprite index=0>?", OnPurchaseConfirm);
+            MessageBox.ShowConfirmation("unlocking bank slot", "Do you want to unlock extra bank slot for " + unlockCost + "<sprite index=0>?", OnPurchaseConfirm, null);
         }
         else {
             MessageBox.ShowMessage("Not enough coins", "You don't have enough coins, consider doing more missions at the foreman.");

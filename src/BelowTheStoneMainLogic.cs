@@ -1,6 +1,5 @@
 using BelowTheStone;
 using BelowTheStone.NewDatabase;
-using BTSCE;
 using System;
 using System.Collections;
 using System.Collections.Generic;

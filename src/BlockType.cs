@@ -5,6 +5,7 @@
 using UnityEngine;
 using BelowTheStone.NewDatabase;
 using BelowTheStone;
+using Databases = BelowTheStone.Databases;
 
 [CreateAssetMenu(fileName = "New Block Type", menuName = "Below The Stone/Database Objects/Block Type")]
 public class BlockType : DatabaseElement

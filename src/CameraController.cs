@@ -1,8 +1,6 @@
 using BelowTheStone;
 using UnityEngine;
 
-using Game = BelowTheStone.Game;
-
 [ExecuteAlways]
 public class CameraController : MonoBehaviour
 {

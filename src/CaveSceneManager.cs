@@ -1,5 +1,5 @@
 using BelowTheStone.Missions;
-using Game;
+using static Game;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

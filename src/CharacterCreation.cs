@@ -256,6 +256,6 @@ public class CharacterCreation : MonoBehaviour
             uiActionNavigationLink.Add(colorSelector, navigations);
         }
 
-        Singleton<UIInputManager>.Current.UseUIInputDefinition(new UIInputDefinition(uiActionNavigationLink, navigableHair));
+        Singleton<UIInputManager>.Current.UseUIInputDefinition(new UIInputDefinition(uiActionNavigationLink, navigableHair, null));
     }
 }

@@ -1,5 +1,6 @@
 using BelowTheStone.UI;
-using CustomizationLibrary;
+using BelowTheStone;
+using static BelowTheStone.CustomizationLibrary;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

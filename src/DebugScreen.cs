@@ -9,7 +9,6 @@
 using BelowTheStone;
 using BelowTheStone.Databases;
 using BelowTheStone.LevelSystem;
-using BTS;
 using System;
 using System.Collections.Generic;
 using System.Text;

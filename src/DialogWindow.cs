@@ -211,7 +211,7 @@ public class DialogWindow : Window
         {
             if (activeDialog.dropItemAfterConversation)
             {
-                GameUtil.SpawnItem(speakerTargetTransform.position + (Vector3)activeDialog.dropItemOffset, activeDialog.dropItemAfterConversation);
+                GameUtil.SpawnItem(speakerTargetTransform.position + (Vector3)activeDialog.dropItemOffset, activeDialog.dropItemAfterConversation, 1);
             }
 
             Hide(true);

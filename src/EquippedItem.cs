@@ -9,7 +9,6 @@
 using BelowTheStone;
 using BelowTheStone.InventorySystem;
 using BelowTheStone.LevelSystem;
-using BelowTheStone.Misc;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Rendering;

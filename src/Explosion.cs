@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using BelowTheStone;
+using BelowTheStone.LevelSystem;
 
 public class Explosion : MonoBehaviour
 {

@@ -1,3 +1,4 @@
+using BelowTheStone;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using BelowTheStone;
 
 public static class GameUtil
 {

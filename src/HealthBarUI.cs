@@ -9,6 +9,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using BelowTheStone;
 
 public class HealthBarUI : MonoBehaviour
 {

@@ -3,6 +3,7 @@
  * frame 0 when not. Frames advance at fps per second up to the last frame and step back one at a
  * time afterwards. A hover sound plays on pointer enter and while at frame 0 during selection.
  */
+using BelowTheStone;
 using BelowTheStone.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;

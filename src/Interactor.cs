@@ -124,12 +124,12 @@ public class Interactor : MonoBehaviour, IPointerEnterHandler, IEventSystemHandl
 	{
 		if (playerInRange)
 		{
-			hoverEffect.ActivateOutline(value: true);
+			hoverEffect.ActivateOutline(activate: true);
 			hoverEffect.SetEffectAlpha((mouseIn || bestCandidate) ? 0.75f : 0.25f);
 		}
 		else
 		{
-			hoverEffect.ActivateOutline(value: false);
+			hoverEffect.ActivateOutline(activate: false);
 		}
 		if (playerInRange && (mouseIn || bestCandidate))
 		{
@@ -140,7 +140,7 @@ public class Interactor : MonoBehaviour, IPointerEnterHandler, IEventSystemHandl
 				{
 					characterTrigger.OnMouseEnter();
 				}
-				hoverEffect.ActivateInteractionLabel(value: true);
+				hoverEffect.ActivateInteractionLabel(activate: true);
 				SoundPlayer.PlaySound(SoundPlayer.SoundBank.buttonHover.PickRandomSound(), SoundPlayer.ChannelType.ui, 0.7f, 1.2f);
 			}
 		}
@@ -151,7 +151,7 @@ public class Interactor : MonoBehaviour, IPointerEnterHandler, IEventSystemHandl
 			{
 				characterTrigger.OnMouseLeave();
 			}
-			hoverEffect.ActivateInteractionLabel(value: false);
+			hoverEffect.ActivateInteractionLabel(activate: false);
 			SoundPlayer.PlaySound(SoundPlayer.SoundBank.buttonHover.PickRandomSound(), SoundPlayer.ChannelType.ui, 0.4f, 0.6f);
 		}
 	}

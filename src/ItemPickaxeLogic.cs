@@ -9,8 +9,6 @@
  */
 using BelowTheStone;
 using BelowTheStone.LevelSystem;
-using BelowTheStone.Misc;
-using BelowTheStone.TimeSystem;
 using UnityEngine;
 
 public class ItemPickaxeLogic : MonoBehaviour

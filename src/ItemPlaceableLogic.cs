@@ -9,8 +9,6 @@
 using BelowTheStone;
 using BelowTheStone.InventorySystem;
 using BelowTheStone.LevelSystem;
-using BelowTheStone.Misc;
-using BelowTheStone.TimeSystem;
 using UnityEngine;
 using UnityEngine.InputSystem;
 public class ItemPlaceableLogic : MonoBehaviour, IEquippedItemControlls
@@ -209,7 +207,7 @@ public class ItemPlaceableLogic : MonoBehaviour, IEquippedItemControlls
             // wall block itself, so it counts as solid.
             if(levelTileData.BlockState.IsAir) {
                 //Entity must be placed in the cave
-                if(placeableStats.PlaceableZone != PlaceableZone.Cave && placeableStats.PlaceableZone != PlaceableZone.Both) {
+                if(placeableStats.PlaceableZone != PlaceableZone.Floor && placeableStats.PlaceableZone != PlaceableZone.Both) {
                     placePositionValid = false;
                 }
                 //Some entitys can't be placed on water

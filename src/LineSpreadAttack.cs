@@ -35,7 +35,7 @@ public class LineSpreadAttack : Action
         currentLineRotation = Quaternion.identity;
         for (int i = 0; i < lineCount; i++)
         {
-            GameObject attackLine = Instantiate(attackLinePrefab, Vector3.zero, Quaternion.identity, transform);
+            GameObject attackLine = Object.Instantiate(attackLinePrefab, Vector3.zero, Quaternion.identity, transform);
             attackLine.transform.position = this.transform.position;
 
             AttackLine line = attackLine.GetComponent<AttackLine>();

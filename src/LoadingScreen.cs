@@ -1,3 +1,4 @@
+using BelowTheStone;
 using BelowTheStone.LevelSystem.LevelGen;
 using BelowTheStone.LevelSystem;
 using System.Collections;

@@ -11,7 +11,7 @@ public class MeleeWeaponLogic : MonoBehaviour, IEquippedItemControlls
     public float testAimStartHeight = 0.3f;
     public float testDamage = 4;
     public float testKnockback = 4;
-    [SerializeField] private EntityEffects.EffectType applyEffectOnHit;
+    [SerializeField] private BelowTheStone.EntityEffects.EffectType applyEffectOnHit;
     [SerializeField] private float effectDuration;
     private InlineTimer meleeCooldownTimer = new();
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using BelowTheStone;
-using BelowTheStone.Movement;
 using UnityEngine.Serialization;
 
 public class MoveCharacterStop : BehaviorDesigner.Runtime.Tasks.Action

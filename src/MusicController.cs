@@ -6,6 +6,7 @@
  * stopped. Start hooks biome changes to a five-second countdown. Every pick goes through
  * FadeToNewSong, which records currentSong so that repeats can be skipped.
  */
+using BelowTheStone;
 using System.Collections;
 using Unity.Mathematics;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using BelowTheStone;
 using System;
 using System.Collections;
 using System.IO;

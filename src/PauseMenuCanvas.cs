@@ -161,6 +161,6 @@ public class PauseMenuCanvas : MonoBehaviour
                 }
             };
 
-        Singleton<UIInputManager>.Current.UseUIInputDefinition(new UIInputDefinition(definition, navResume));
+        Singleton<UIInputManager>.Current.UseUIInputDefinition(new UIInputDefinition(definition, navResume, null));
     }
 }

@@ -110,7 +110,7 @@ public class PickaxeController : EquipItemInput
                 var damage = hit.transform.root.GetComponent<DamageReciever>();
                 if (damage != null)
                 {
-                    damage.DealDamage(this.characterDamage, this.transform.position, was_melee: true, push_force: pushForce);
+                    damage.DealDamage(this.characterDamage, this.transform.position, pickaxe: true, pushForceFactor: pushForce);
                 }
             }
         }

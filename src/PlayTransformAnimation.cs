@@ -5,6 +5,7 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using BelowTheStone;
 
 public class PlayTransformAnimation : Action
 {

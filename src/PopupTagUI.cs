@@ -1,3 +1,4 @@
+using BelowTheStone;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -59,7 +59,7 @@ public class SpriteBlinker : MonoBehaviour
 
         if (playBlinkAnimation)
         {
-            TransformAnimator.PlayBlinkAnimation(transform, 6);
+            TransformAnimator.PlayBlinkAnimation(transform, 6, 0.15f);
         }
     }
 

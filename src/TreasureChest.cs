@@ -5,6 +5,7 @@ using UnityEngine.Rendering;
 using BelowTheStone;
 using TMPro;
 using BelowTheStone.InventorySystem;
+using BelowTheStone.LevelSystem;
 using BelowTheStone.Util;
 
 public class TreasureChest : MonoBehaviour

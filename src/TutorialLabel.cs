@@ -1,3 +1,4 @@
+using BelowTheStone;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

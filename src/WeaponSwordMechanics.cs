@@ -173,7 +173,7 @@ public class WeaponSwordMechanics : EquipItemInput
                             collider.attachedRigidbody.velocity *= 0.25f;
                         }
 
-                        damage.DealDamage(this.characterDamage, this.transform.position, was_melee: false, push_force: 1f);
+                        damage.DealDamage(this.characterDamage, this.transform.position, pickaxe: false, pushForceFactor: 1f);
                     }
                 }
             }
@@ -187,7 +187,7 @@ public class WeaponSwordMechanics : EquipItemInput
                 {
                     hit.rigidbody.velocity *= 0.25f;
                 }
-                damage.DealDamage(this.characterDamage, this.transform.position, was_melee: false, push_force: this.pushForce);
+                damage.DealDamage(this.characterDamage, this.transform.position, pickaxe: false, pushForceFactor: this.pushForce);
             }
         }
     }

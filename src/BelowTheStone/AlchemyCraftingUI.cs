@@ -9,8 +9,6 @@ using BelowTheStone.Crafting;
 using System.ComponentModel;
 using TMPro;
 using BelowTheStone.UI;
-using BelowTheStoneMainLogic;
-using Game;
 
 namespace BelowTheStone
 {
@@ -120,11 +118,11 @@ namespace BelowTheStone
                     HandleSelectedRecipeClicked();
                 }
 
-                invBreakdown.SetToInventory(SessionData.PlayerInventory.MainInventory);
-                combinedBreakdown.SetToInventory(SessionData.PlayerInventory.MainInventory);
+                invBreakdown.SetToInventory(Game.SessionData.PlayerInventory.MainInventory);
+                combinedBreakdown.SetToInventory(Game.SessionData.PlayerInventory.MainInventory);
                 if(condisderBankInCrafting)
                 {
-                    bankInvBreakdown.SetToInventory(SessionData.bankInventory);
+                    bankInvBreakdown.SetToInventory(Game.SessionData.bankInventory);
                     combinedBreakdown.MergeBreakDown(bankInvBreakdown);
                 }
 
@@ -213,8 +211,8 @@ namespace BelowTheStone
             {
 
                 // Remove the recipe ingredients from our inventory:
-                Inventory inventory = SessionData.PlayerInventory.MainInventory;
-                Inventory bankInventory = SessionData.bankInventory;
+                Inventory inventory = Game.SessionData.PlayerInventory.MainInventory;
+                Inventory bankInventory = Game.SessionData.bankInventory;
                 if(!InventoryUtil.CanFitRecipeItemsIntoInventory(inventory, selectedRecipe.RecipeOutput.ItemStack, craftAmount))
                 {
                     if(InventoryUtil.RemoveRecipeIngredients(inventory, bankInventory ,selectedRecipe, craftAmount))
@@ -222,7 +220,7 @@ namespace BelowTheStone
                         // Add output item to our inventory:
                         var output = selectedRecipe.GenerateOutputItemStack();
                         output.SetStackSize(craftAmount * (selectedRecipe?.RecipeOutput.ItemStack.StackSize ?? 0));
-                        SessionData.PlayerInventory.MainInventory.AddItem(output);
+                        Game.SessionData.PlayerInventory.MainInventory.AddItem(output);
 
                         craftItemAnimation.CreateAnimatedItem(selectedRecipe.OutputItem.ItemType.InventorySprite);
                         
@@ -309,7 +307,7 @@ namespace BelowTheStone
                 return;
             }
             recipeCount.enabled = true;
-            var doesBankExist = SessionData.bankInventory;
+            var doesBankExist = Game.SessionData.bankInventory;
             var canCraftBankMax = selectedRecipe.HowManyItemsCanIMakeWith(combinedBreakdown);
             var canCraftNoBank = selectedRecipe.HowManyItemsCanIMakeWith(invBreakdown); 
             recipeCount.color = Color.white;

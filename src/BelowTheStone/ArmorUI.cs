@@ -2,7 +2,6 @@ using BelowTheStone.InventorySystem;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using Game;
 
 namespace BelowTheStone
 {
@@ -18,7 +17,7 @@ public class ArmorUI : MonoBehaviour
             var uiSlot = child.GetComponent<InventoryUISlot>();
             if(uiSlot!=null)
             {
-                uiSlot.CurrentSlot = SessionData.PlayerInventory.ArmorInventory.GetSlot(slotIndex);
+                uiSlot.CurrentSlot = Game.SessionData.PlayerInventory.ArmorInventory.GetSlot(slotIndex);
                 bodyArmorSlots.Add(uiSlot);
                 slotIndex++;
             }
@@ -28,7 +27,7 @@ public class ArmorUI : MonoBehaviour
             var uiSlot = child.GetComponent<InventoryUISlot>();
             if(uiSlot!=null)
             {
-                uiSlot.CurrentSlot = SessionData.PlayerInventory.ArmorInventory.GetSlot(slotIndex);
+                uiSlot.CurrentSlot = Game.SessionData.PlayerInventory.ArmorInventory.GetSlot(slotIndex);
                 accessorySlots.Add(uiSlot);
                 slotIndex++;
             }

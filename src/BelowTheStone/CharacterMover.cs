@@ -240,7 +240,7 @@ namespace BelowTheStone
                     targetLocation,
                     ref aiPath);
 
-                if (status == PathfindingManager.PathfindStatus.OK) {
+                if (status == PathfindingManager.Result.success) {
 
                     pathNodeStep = -1;
                     MakeNextStep();

@@ -51,10 +51,10 @@ namespace BelowTheStone
             for (int i = 0; i < creatures.Count; i++)
             {
                 creatures[i].GetComponent<DamageReciever>().
-                    DealDamage(value: 1000,
-                        sourcePosition: transform.position,
-                        bypassInvincibility: false,
-                        bounceBackStrength: 1.0f);
+                    DealDamage(damage: 1000,
+                        damageOrigin: transform.position,
+                        pickaxe: false,
+                        pushForceFactor: 1.0f);
 
                 if (!creatures[i].IsAlive)
                 {

@@ -1,6 +1,7 @@
 using System;
 using BehaviorDesigner.Runtime;
 using BelowTheStone.EntityEffects;
+using BelowTheStone.LevelSystem;
 using UnityEngine;
 
 namespace BelowTheStone

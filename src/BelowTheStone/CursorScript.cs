@@ -12,7 +12,7 @@ namespace BelowTheStone {
             quickSwapMode = false; // this will be set in LateUpdate() if we are quick-swapping
             if (!quickSwapMode)
             {
-                currentCursorIcon = PlayerInventory.ClientCursorSlot.IsEmpty ? CursorType.normal_empty : CursorType.normal;
+                currentCursorIcon = PlayerInventory.ClientCursorSlot.IsEmpty ? CursorType.normal : CursorType.grab;
             }
             CursorDefines.SetCursor(currentCursorIcon);
         }

@@ -13,7 +13,7 @@ namespace BelowTheStone
 
             public Sprite portrait;
 
-            public Animation dialogAnimation;
+            public UnityEngine.Animation dialogAnimation;
         }
 
         [SerializeField] private string defaultSpeakerName;
@@ -66,7 +66,7 @@ namespace BelowTheStone
             return entries[index].portrait;
         }
         
-        public Animation GetAnimation(int index)
+        public UnityEngine.Animation GetAnimation(int index)
         {
             if (entries[index].dialogAnimation == null)
                 return null;

@@ -4,6 +4,7 @@
  * index. GeneratePropertyList returns the template's CopyData result rather than the template
  * object.
  */
+using BelowTheStone.LevelSystem;
 using BelowTheStone.Util;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using BelowTheStone.Missions;
-using Game;
 using TMPro;
 using UnityEngine;
 
@@ -60,7 +59,7 @@ namespace BelowTheStone
 
         void Start()
         {
-            SessionData.survivedCave = true;
+            Game.SessionData.survivedCave = true;
             pod.gameObject.SetActive(false);
             SetLevel(1);
             
@@ -108,10 +107,10 @@ namespace BelowTheStone
             
             var player = collision.transform.GetComponent<PlayerObject>();
 
-            if (player && !escaping && SessionData.AnyMissionsFinished)
+            if (player && !escaping && Game.SessionData.AnyMissionsFinished)
             {
-                SessionData.survivedCave = true;
-                SessionData.TotalSuccessfulEmbarks += 1;
+                Game.SessionData.survivedCave = true;
+                Game.SessionData.TotalSuccessfulEmbarks += 1;
                 
                 SetPodState(State.jumping);
                 playerRef = player;

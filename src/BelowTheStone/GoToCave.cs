@@ -88,7 +88,7 @@ namespace BelowTheStone
             {
                 // play sound effects once at the time the state changes.
                 AudioClip clip = gateShouldOpen ? gateOpenClip : gateCloseClip;
-                var audio = gateSoundPlayer.PlayAudioClip(clip, soundEffectVolume: 1.0f, pitch: 1.0f);
+                var audio = gateSoundPlayer.PlayAudioClip(clip, volume: 1.0f, pitch: 1.0f);
                 audio.pitch = Random.Range(0.8f, 1.0f);
                 if (clip == gateCloseClip)
                 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BelowTheStone.Crafting;
 using BelowTheStone.InventorySystem;
-using Game;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,8 +28,8 @@ namespace BelowTheStone {
         }
         // SetIngredientImages updates the visual images of the ingredients needed to craft the recipe
         public void SetIngredientImages(CraftingRecipe currentRecipe) {
-            playerInvBreakdown.SetToInventory(SessionData.PlayerInventory.MainInventory);
-            bankInvBreakdown.SetToInventory(SessionData.bankInventory);
+            playerInvBreakdown.SetToInventory(Game.SessionData.PlayerInventory.MainInventory);
+            bankInvBreakdown.SetToInventory(Game.SessionData.bankInventory);
             if (currentRecipe == null) {
                 ShowItem(false, false, false);
                 return;

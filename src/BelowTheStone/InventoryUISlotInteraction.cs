@@ -1,13 +1,10 @@
 using System;
 using BelowTheStone.InventorySystem;
 using BelowTheStone.UI;
-using Game;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using static CursorDefines;
-using static BelowTheStoneMainLogic.UIActions;
-using static SoundPlayer;
 
 namespace BelowTheStone {
 
@@ -53,7 +50,7 @@ namespace BelowTheStone {
         private void Update() {
             HandleSlotTooltips();
             // check for throwing out an item w/ Q
-            if (selected && MasterUI.IsInventoryOrganizationMode && InventoryDropItem.WasPerformedThisFrame()) {
+            if (selected && MasterUI.IsInventoryOrganizationMode && BelowTheStoneMainLogic.UIActions.InventoryDropItem.WasPerformedThisFrame()) {
                 if (!PlayerInventory.ClientCursorSlot.IsEmpty) {
                     ItemStack s = PlayerInventory.ClientCursorSlot.ItemStack;
                     ItemType t = s.ItemType;
@@ -87,7 +84,7 @@ namespace BelowTheStone {
         }
 
         private void LateUpdate() {
-            if (selected && InventorySwapModifier.IsPressed()) {
+            if (selected && BelowTheStoneMainLogic.UIActions.InventorySwapModifier.IsPressed()) {
                 CursorScript.Current.RequestQuickSwapIcon(GetQuickSwapCursorIcon());
             }
         }
@@ -103,9 +100,9 @@ namespace BelowTheStone {
         public void Select() {
             if (selected == false) {
                 selected = true;
-                InventorySelectAll.performed += OnSelectAllPerformed;
-                InventoryQuickSwap.performed += OnSelectAllPerformed;
-                InventorySelectPartial.performed += OnSelectPartialPerformed;
+                BelowTheStoneMainLogic.UIActions.InventorySelectAll.performed += OnSelectAllPerformed;
+                BelowTheStoneMainLogic.UIActions.InventoryQuickSwap.performed += OnSelectAllPerformed;
+                BelowTheStoneMainLogic.UIActions.InventorySelectPartial.performed += OnSelectPartialPerformed;
                 if (slotInventory.HasFlag(SlotInventory.playerHotbar) || slotInventory.HasFlag(SlotInventory.playerBag)) {
                     MasterUI.LastSelectedSlot = this;
                 }
@@ -115,9 +112,9 @@ namespace BelowTheStone {
         public void Deselect() {
             if (selected == true) {
                 selected = false;
-                InventorySelectAll.performed -= OnSelectAllPerformed;
-                InventoryQuickSwap.performed -= OnSelectAllPerformed;
-                InventorySelectPartial.performed -= OnSelectPartialPerformed;
+                BelowTheStoneMainLogic.UIActions.InventorySelectAll.performed -= OnSelectAllPerformed;
+                BelowTheStoneMainLogic.UIActions.InventoryQuickSwap.performed -= OnSelectAllPerformed;
+                BelowTheStoneMainLogic.UIActions.InventorySelectPartial.performed -= OnSelectPartialPerformed;
                 if (tooltip) {
                     tooltip.ShowTooltip(false);
                 }
@@ -171,10 +168,10 @@ namespace BelowTheStone {
             ItemStack cursorItemStack = PlayerInventory.ClientCursorSlot.ItemStack;
             InventorySlot inventorySlot = uiSlot.currentSlot;
 
-            Inventory inv = SessionData.PlayerInventory.MainInventory;
-            Inventory bankInv = SessionData.bankInventory;
+            Inventory inv = Game.SessionData.PlayerInventory.MainInventory;
+            Inventory bankInv = Game.SessionData.bankInventory;
 
-            bool swapModifier = InventorySwapModifier.IsPressed();
+            bool swapModifier = BelowTheStoneMainLogic.UIActions.InventorySwapModifier.IsPressed();
             bool thisPlayerInventory = GetIsThisPlayerInventory();
             if (selectAll) {
                 if (ShopkeepUI.IsShopActive() && !inventorySlot.IsEmpty) {
@@ -191,18 +188,18 @@ namespace BelowTheStone {
                         InventoryUtil.MoveSlotItemToInventory(newInventory, inventorySlot, accessCondition);
                         SoundPlayer.PlaySound(SoundPlayer.SoundBank.itemSlotDrop, SoundPlayer.ChannelType.ui);
                     } else if (inventorySlot.ItemStack.ItemType is ClothingItem) {
-                        ArmorInventory armorInventory = SessionData.PlayerInventory.ArmorInventory;
+                        ArmorInventory armorInventory = Game.SessionData.PlayerInventory.ArmorInventory;
                         ClothingBodyPart bodyPart = ((ClothingItem)inventorySlot.ItemStack.ItemType).BodyPart;
                         InventorySlot armorSlot =  armorInventory.GetArmorSlot(bodyPart);
                         
                         if (thisPlayerInventory) { // equip armor
                             InventorySlot.SwapStacks(inventorySlot, armorInventory.GetArmorSlot(bodyPart));
                             TransformAnimator.PlayBlinkAnimation(uiSlot.ItemTransform, 6, 0.15f);
-                            SoundPlayer.PlaySound(SoundBank.itemSlotGrab, ChannelType.ui);
+                            SoundPlayer.PlaySound(SoundPlayer.SoundBank.itemSlotGrab, SoundPlayer.ChannelType.ui);
                         } else { // unequip armor
                             InventoryUtil.MoveSlotItemToInventory(inv, inventorySlot, null);
                             TransformAnimator.PlayBlinkAnimation(uiSlot.ItemTransform, 6, 0.15f);
-                            SoundPlayer.PlaySound(SoundBank.itemSlotDrop, ChannelType.ui);
+                            SoundPlayer.PlaySound(SoundPlayer.SoundBank.itemSlotDrop, SoundPlayer.ChannelType.ui);
                         }
                     } else {
                         if (thisPlayerInventory) { // move to main inventory

@@ -1,4 +1,5 @@
 using BelowTheStone.InventorySystem;
+using BelowTheStone.LevelSystem;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

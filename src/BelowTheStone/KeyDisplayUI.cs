@@ -28,7 +28,7 @@ namespace BelowTheStone
 
         private void Update()
         {
-            short value = (short)System.Math.Clamp(keyValue, 0, 0xFFF);
+            short value = (short)System.Math.Clamp((int)keyValue, 0, 0xFFF);
             keyValue = value;
             for (int i = 0; i < teethRenderers.Count; i++)
             {

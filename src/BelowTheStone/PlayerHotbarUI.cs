@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BelowTheStone.InventorySystem;
-using Game;
 using UnityEngine;
 
 namespace BelowTheStone {
@@ -22,7 +21,7 @@ namespace BelowTheStone {
             for (int i = 0; i < 10; i++) {
                 InventoryUISlot hotbarSlot = childList.ChildList[i].GetComponent<InventoryUISlot>();
                 hotbarSlots.Add(hotbarSlot);
-                hotbarSlot.CurrentSlot = SessionData.PlayerInventory.MainInventory.GetSlot(i);
+                hotbarSlot.CurrentSlot = Game.SessionData.PlayerInventory.MainInventory.GetSlot(i);
             }
         }
         

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using Debug = System.Diagnostics.Debug;
 using BelowTheStone.InventorySystem;
-using BelowT.Creatures.Base;
 using UnityEngine;
 using BelowTheStone.LevelSystem;
 using BelowTheStone.Missions;

@@ -108,7 +108,7 @@ namespace BelowTheStone
         {
             if (selectedSlots.Count > 0)
             {
-                MessageBox.ShowConfirmation("Sell", "Are you sure you want to sell these items for " + GetSellPrice().ToString() + " gold?", OnSellConfirmed);
+                MessageBox.ShowConfirmation("Sell", "Are you sure you want to sell these items for " + GetSellPrice().ToString() + " gold?", OnSellConfirmed, null);
             }
             else
             {

@@ -72,7 +72,7 @@ namespace BelowTheStone
         private void FireQuakeOnTile()
         {
             // Select random tile to crack.
-            BlockPosition crackPoint = ore.BlockPosition + Rand.PointIn2DRange(-5, 5, -5, 5);
+            BlockPosition crackPoint = ore.BlockPosition.Position + Rand.PointIn2DRange(-5, 5, -5, 5);
 
             bool spawnRock = false;
             bool blockDestroyed = false;

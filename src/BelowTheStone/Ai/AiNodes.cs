@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
-using BelowTheStone.CreatureSystem;
 using Tooltip = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 using Action = BehaviorDesigner.Runtime.Tasks.Action;
 

@@ -1,5 +1,4 @@
 using BehaviorDesigner.Runtime.Tasks;
-using Game.Mono;
 using UnityEngine;
 
 namespace BelowTheStone.Ai

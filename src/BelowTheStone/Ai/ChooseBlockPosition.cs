@@ -135,8 +135,8 @@ namespace BelowTheStone.Ai
 
             AiPath path = new AiPath();
 
-            PathfindingResult result = PathfindingManager.FindPath(transform.position, movementBlockPosition.BlockCenterPosition, ref path);
-            if (result == PathfindingResult.Success)
+            PathfindingManager.Result result = PathfindingManager.FindPath(transform.position, movementBlockPosition.BlockCenterPosition, ref path);
+            if (result == PathfindingManager.Result.success)
             {
                 return true;
             }

@@ -62,8 +62,8 @@ namespace BelowTheStone.Ai
                 return result;
             }
             AiPath path = new AiPath();
-            PathfindingResult findPath = PathfindingManager.FindPath(this.transform.position, targetPosition, ref path);
-            if (findPath == PathfindingResult.Success)
+            PathfindingManager.Result findPath = PathfindingManager.FindPath(this.transform.position, targetPosition, ref path);
+            if (findPath == PathfindingManager.Result.success)
             {
                 result = true;
                 return result;

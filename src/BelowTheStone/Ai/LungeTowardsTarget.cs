@@ -1,4 +1,3 @@
-using Behavior;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;

@@ -1,7 +1,6 @@
 using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 using UnityEngine;
-using BehaviorDesigner.Runtime.Tasks.Movement;
 
 namespace BelowTheStone.Ai
 {

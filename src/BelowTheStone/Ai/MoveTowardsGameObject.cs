@@ -1,7 +1,6 @@
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks.Movement;
 
 namespace BelowTheStone.Ai
 {

@@ -1,5 +1,4 @@
 using BehaviorDesigner.Runtime.Tasks;
-using BehaviorDesigner.Runtime.Tasks.Movement;
 using BehaviorDesigner.Runtime;
 
 namespace BelowTheStone.Ai

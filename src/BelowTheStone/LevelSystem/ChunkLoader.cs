@@ -27,7 +27,7 @@ namespace BelowTheStone.LevelSystem
 			//Setup blocks
 			foreach (var localPos in ChunkUtil.IterateChunkLocal())
 			{
-				BlockPosition posInLevel = chunkPosition.WorldPosition + localPos;
+				BlockPosition posInLevel = chunkPosition.WorldPosition + localPos.Position;
 				var blockData = chunkData.GetBlockData( localPos );
 				var blockObject = chunkObj.GetBlock( localPos );
 

@@ -153,7 +153,7 @@ namespace BelowTheStone.LevelSystem
             
                 loadedChunks.Add(nextChunk, chObj);
             
-                chObj.transform.position = nextChunk.WorldPosition;
+                chObj.transform.position = (Vector2)nextChunk.WorldPosition;
             
                 if( LevelManager.CurrentLevel.levelGrid.IsChunkInLevel(nextChunk) )
                 {

@@ -119,7 +119,7 @@ namespace BelowTheStone.LevelSystem
 
             BlockTileData tile = levelGrid.GetBlockTile(blockPosition);
 
-            GameEvents.OnPlayerMined(tile);
+            GameEvents.OnPlayerMined.Invoke(tile);
             
             if(tile.BlockState.HasOre)
             {

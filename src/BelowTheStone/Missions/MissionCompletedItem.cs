@@ -50,11 +50,11 @@ namespace BelowTheStone.Missions
 		{
 			if (targetMission != null)
 			{
-				SoundPlayer.PlaySound((!targetMission.MissionComplete) ? soundFailed : soundCompleted, SoundPlayer.ChannelType.ui);
+				SoundPlayer.PlaySound((!targetMission.MissionComplete) ? soundFailed : soundCompleted, SoundPlayer.ChannelType.ui, 1f, 1f);
 			}
 			else
 			{
-				SoundPlayer.PlaySound(soundEmpty, SoundPlayer.ChannelType.ui);
+				SoundPlayer.PlaySound(soundEmpty, SoundPlayer.ChannelType.ui, 1f, 1f);
 			}
 		}
 

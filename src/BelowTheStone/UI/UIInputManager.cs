@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BelowTheStone.InventorySystem;
 using BelowTheStone.UI;
-using BelowTheStoneMainLogic;
+using static BelowTheStoneMainLogic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;

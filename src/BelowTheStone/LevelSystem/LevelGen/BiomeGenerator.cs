@@ -1,4 +1,3 @@
-using Game;
 using Noise;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,9 +50,9 @@ namespace BelowTheStone.LevelSystem.LevelGen
 					var dist = snoiseDistortion(bpos, 0.55f, 0.7f, rand.NextFloat2(new float2(0x4000)));
 
 					var distCellPoint = voronoi3(bpos + dist, rand.NextFloat(0x4000));
-					float distToCenter = length((distCellPoint.f2 + float2(1)) * biomeGlobalScale) / level.levelGrid.levelSizeInBlocks * 2;
+					float distToCenter = length((distCellPoint.cell + float2(1)) * biomeGlobalScale) / level.levelGrid.levelSizeInBlocks * 2;
 
-					rand = new Unity.Mathematics.Random(hash(float3(distCellPoint.f2, rand.NextFloat(0x4000))));
+					rand = new Unity.Mathematics.Random(hash(float3(distCellPoint.cell, rand.NextFloat(0x4000))));
 
 					block_biome = PickBiome(distToCenter, rand);
 				}

@@ -1,5 +1,4 @@
 using Databases = BelowTheStone.Databases;
-using Game;
 using BelowTheStone.LevelSystem;
 using System.Collections.Generic;
 using UnityEngine;

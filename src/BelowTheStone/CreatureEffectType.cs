@@ -1,0 +1,10 @@
+// What an old-style CreatureEffectData does to a creature.
+namespace BelowTheStone
+{
+    public enum CreatureEffectType
+    {
+        none,
+        movementSpeed,
+        stun
+    }
+}

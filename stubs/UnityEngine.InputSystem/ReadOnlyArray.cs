@@ -1,0 +1,23 @@
+// Stand-in for the Input System's ReadOnlyArray<TValue>: a read-only view of an array.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine.InputSystem.Utilities
+{
+    public struct ReadOnlyArray<TValue> : IReadOnlyList<TValue>
+    {
+        readonly TValue[] m_Array;
+
+        public ReadOnlyArray(TValue[] array)
+        {
+            m_Array = array;
+        }
+
+        public int Count => m_Array?.Length ?? 0;
+        public TValue this[int index] => m_Array[index];
+
+        public IEnumerator<TValue> GetEnumerator() => ((IEnumerable<TValue>)(m_Array ?? Array.Empty<TValue>())).GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}
