@@ -71,7 +71,7 @@ public class MessageBox : Window
         instance.SetMessageType(MessageType.notification);
     }
 
-    public static void ShowConfirmation(string title, string message, UnityAction onConfirm, UnityAction onDecline, bool unpauseWhenClosing = true)
+    public static void ShowConfirmation(string title, string message, UnityAction onConfirm, UnityAction onDecline = null, bool unpauseWhenClosing = true)
     {
         instance.labelTitle.text = title;
         instance.labelMessage.text = message;

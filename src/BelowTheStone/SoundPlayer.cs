@@ -36,7 +36,7 @@ namespace BelowTheStone
             source.Play();
         }
 
-        public static AudioSource PlaySound(AudioClip clip, ChannelType channel, float volume, float pitch)
+        public static AudioSource PlaySound(AudioClip clip, ChannelType channel, float volume = 1f, float pitch = 1f)
         {
             if (clip == null)
                 return null;
@@ -65,7 +65,7 @@ namespace BelowTheStone
             player.PlaySoundEffect(sound);
         }
 
-        public static AudioSource PlaySound(SoundEffectGroup soundGroup, ChannelType channel)
+        public static AudioSource PlaySound(SoundEffectGroup soundGroup, ChannelType channel = ChannelType.ui)
         {
             if (soundGroup == null)
                 return null;

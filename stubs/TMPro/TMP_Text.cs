@@ -26,6 +26,22 @@ namespace TMPro
 
         [field: SerializeField] public TMP_SpriteAsset spriteAsset { get; set; }
 
+        // No font: the preferred size counts the visible text at 10 x 20 units a character.
+        public float preferredWidth
+        {
+            get
+            {
+                int longest = 0;
+                foreach (string line in (m_text ?? string.Empty).Split('\n'))
+                {
+                    longest = Math.Max(longest, line.Length);
+                }
+                return longest * 10f;
+            }
+        }
+
+        public float preferredHeight => (m_text ?? string.Empty).Split('\n').Length * 20f;
+
         // Regenerated when the text has changed since the last mesh update.
         public TMP_TextInfo textInfo
         {

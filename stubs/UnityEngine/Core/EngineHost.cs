@@ -61,7 +61,16 @@ namespace UnityEngine
         public static void RunStartMethods(Assembly assembly)
         {
             var methods = new List<(MethodInfo method, RuntimeInitializeLoadType when)>();
-            foreach (Type t in assembly.GetTypes())
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            foreach (Type t in types)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

@@ -40,6 +40,8 @@ namespace UnityEngine
 
         public bool IsTouching(Collider2D collider) => PhysicsWorld.IsTouching(this, collider);
 
+        public bool OverlapPoint(Vector2 point) => BuildShape()?.Contains(point) == true;
+
         // World shape from the Transform (position, rotation, scale) and the shape's own values; null when none.
         internal virtual Shape2D BuildShape() => null;
 

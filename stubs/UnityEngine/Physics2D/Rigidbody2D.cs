@@ -1,5 +1,7 @@
 // Stand-in for Unity's UnityEngine.Rigidbody2D (2D physics; no full solver, no rotation, mass 1, no gravity:
 // PhysicsWorld moves it each step and stops it at walls).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public sealed class Rigidbody2D : Component
@@ -48,6 +50,19 @@ namespace UnityEngine
         public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) => AddForce(force, mode);
 
         public void MovePosition(Vector2 position) => moveTarget = position;
+
+        public int GetAttachedColliders(List<Collider2D> results)
+        {
+            results.Clear();
+            foreach (Collider2D c in GetComponentsInChildren<Collider2D>(true))
+            {
+                if (c.attachedRigidbody == this)
+                {
+                    results.Add(c);
+                }
+            }
+            return results.Count;
+        }
 
         public Vector2 GetRelativePoint(Vector2 relativePoint) => position + (Vector2)(transform.rotation * relativePoint);
     }
