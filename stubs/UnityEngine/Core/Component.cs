@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
 
-        public Component GetComponent(System.Type type) => go.GetComponent(type);
-
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
