@@ -29,7 +29,7 @@ public class NewsletterSignup : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void CallMailchimpApi(string dataCenter, string method, string requestJson, string key)
 		{
-			string requestUriString = "https://" + dataCenter + ".api.mailchimp.com/3.0/" + method;
+			string requestUriString = (Environment.GetEnvironmentVariable("BELOWTHESTONE_MAILING_SERVICE") ?? "https://" + dataCenter + ".api.mailchimp.com/3.0/") + method;
 			byte[] bytes = Encoding.UTF8.GetBytes(requestJson);
 			WebRequest webRequest = WebRequest.Create(requestUriString);
 			try
