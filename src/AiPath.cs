@@ -24,7 +24,7 @@ public class AiPath
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void InsertNode(int index, Vector3 node)
 	{
-		nodes.Insert(0, node);
+		nodes.Insert(index, node);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -57,9 +57,9 @@ public class BankLockedSlot : MonoBehaviour, IPointerClickHandler, IPointerEnter
         if (GameUtil.TryToSpendBankGold(unlockCost)) {
             Game.SessionData.UnlockBankSlot(bankSlotIndex);
             SoundPlayer.PlaySound(SoundPlayer.SoundBank.spendGold, SoundPlayer.ChannelType.ui);
-        };
-        this.Setup(bankSlotIndex, true, 0);
-        OnUnlocked.Invoke();
+            this.Setup(bankSlotIndex, true, 0);
+            OnUnlocked.Invoke();
+        }
     }
 
     public void OnPointerEnter(PointerEventData eventData) {

@@ -150,7 +150,8 @@ public class CameraShake : MonoBehaviour
 			}
 		}
 
-		if (shakeHappened)
+		// The last shake ending disables this component, so the value is cleared now or it would stay on the camera.
+		if (shakeHappened && enabled)
 			currentShakeValue = noiseSample;
 		else
 			currentShakeValue = Vector2.zero;

@@ -109,6 +109,7 @@ public class CeilingRockTrap : MonoBehaviour
 
     void Hit()
     {
+        topDown.OnGroundHit -= TopDown_OnGroundHit;
         if(spawnOnBreak != null)
         {
             foreach (GameObject spawn in spawnOnBreak)

@@ -91,7 +91,6 @@ public class FireCannon : MonoBehaviour
 						continue;
 					}
 
-					damageReceiver.ApplyCreatureEffect(creatureEffectData);
 					damageReceiver.DealDamage(damage, transform.position, false, 1);
 				}
 			}

@@ -332,13 +332,15 @@ public class PathfindingManager : MonoBehaviour
         CheckNeighbour(master, left, endPosition, 10);
         CheckNeighbour(master, up, endPosition, 10);
         CheckNeighbour(master, down, endPosition, 10);
-        if ( LevelManager.CurrentLevel.IsTileWalkable(right.x, right.y) && LevelManager.CurrentLevel.IsTileWalkable(up.x, up.y) )
+        // IsTileWalkable takes world tile coordinates: take the grid offset off again
+        int h = halfMapWidth;
+        if ( LevelManager.CurrentLevel.IsTileWalkable(right.x - h, right.y - h) && LevelManager.CurrentLevel.IsTileWalkable(up.x - h, up.y - h) )
             CheckNeighbour(master, master.position + new Vector2Int(1, 1), endPosition, 14);
-        if ( LevelManager.CurrentLevel.IsTileWalkable(right.x, right.y) && LevelManager.CurrentLevel.IsTileWalkable(down.x, down.y) )
+        if ( LevelManager.CurrentLevel.IsTileWalkable(right.x - h, right.y - h) && LevelManager.CurrentLevel.IsTileWalkable(down.x - h, down.y - h) )
             CheckNeighbour(master, master.position + new Vector2Int(1, -1), endPosition, 14);
-        if ( LevelManager.CurrentLevel.IsTileWalkable(left.x, left.y) && LevelManager.CurrentLevel.IsTileWalkable(down.x, down.y) )
+        if ( LevelManager.CurrentLevel.IsTileWalkable(left.x - h, left.y - h) && LevelManager.CurrentLevel.IsTileWalkable(down.x - h, down.y - h) )
             CheckNeighbour(master, master.position + new Vector2Int(-1, -1), endPosition, 14);
-        if ( LevelManager.CurrentLevel.IsTileWalkable(left.x, left.y) && LevelManager.CurrentLevel.IsTileWalkable(up.x, up.y) )
+        if ( LevelManager.CurrentLevel.IsTileWalkable(left.x - h, left.y - h) && LevelManager.CurrentLevel.IsTileWalkable(up.x - h, up.y - h) )
             CheckNeighbour(master, master.position + new Vector2Int(-1, 1), endPosition, 14);
 
         foreach ( var item in open )

@@ -27,7 +27,8 @@ public class ArmorUI : MonoBehaviour
             var uiSlot = child.GetComponent<InventoryUISlot>();
             if(uiSlot!=null)
             {
-                uiSlot.CurrentSlot = Game.SessionData.PlayerInventory.ArmorInventory.GetSlot(slotIndex);
+                // accessories follow all ArmorInventory.ARMOR_SLOTS armour slots, however many the UI shows
+                uiSlot.CurrentSlot = Game.SessionData.PlayerInventory.ArmorInventory.GetAccessorySlot(accessorySlots.Count);
                 accessorySlots.Add(uiSlot);
                 slotIndex++;
             }

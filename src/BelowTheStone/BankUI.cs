@@ -211,6 +211,8 @@ namespace BelowTheStone
             if (GameUtil.BankTabUnlocked(slotIndex) == false)
             {
                 OnLockedTabClicked();
+                // the clicked tab button selected itself: give the selection back to the open tab
+                _SelectSlot(selectedSlot);
                 return;
             }
 

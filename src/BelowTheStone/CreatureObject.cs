@@ -296,13 +296,7 @@ namespace BelowTheStone
 
         public bool IsAttacking(int attackIndex)
         {
-            for (int i = 0; i < isAttacking.Length; i++)
-            {
-                if (isAttacking[i])
-                    return true;
-            }
-
-            return false;
+            return IsUsingAttack(attackIndex);
         }
 
         public bool IsUsingAttack(int attackIndex)

@@ -159,9 +159,9 @@ namespace BelowTheStone
                 for (int i = 0; i < armor.Size; i++)
                 {
                     ItemStack stack = armor.GetStack(i);
-                    if (stack.IsValid)
+                    if (stack.IsValid && stack.ItemType is ClothingItem clothing)
                     {
-                        var reduction = ((ClothingItem)stack.ItemType).DamageResistence;
+                        var reduction = clothing.DamageResistence;
                         defenseAmount += reduction;
                     }
                 }

@@ -48,11 +48,11 @@ namespace BelowTheStone
                         // Set the levels walkable grid.
                         if(BlockType.IsAir((BlockType)obj.RenderedBlock))
                         {
-                            generatedLevel.SetTileWalkable(false, x, y);
+                            generatedLevel.SetTileWalkable(true, x, y);
                         }
                         else
                         {
-                            generatedLevel.SetTileWalkable(true, x, y);
+                            generatedLevel.SetTileWalkable(false, x, y);
                         }
                     }
                     else

@@ -593,7 +593,7 @@ namespace BelowTheStone
                     }
 
                     // Down
-                    if (i < inventorySlots.childCount - 1 - width)
+                    if (i < inventorySlots.childCount - width)
                     {
                         nav.Add(
                             new UIInputNavigation(

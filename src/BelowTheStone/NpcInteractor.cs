@@ -120,7 +120,7 @@ namespace BelowTheStone
                     isFirstTimeTutorial = false;
                     foreach (var itemStack in tutorialItems)
                     {
-                        Game.SessionData.PlayerInventory.MainInventory.AddItem(itemStack);
+                        Game.SessionData.PlayerInventory.MainInventory.AddItem(itemStack.Copy());
                     }
                 }
             }

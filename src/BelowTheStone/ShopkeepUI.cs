@@ -344,8 +344,7 @@ namespace BelowTheStone
             {
                 for (int i = 0; i < difference; ++i)
                 {
-                    Destroy(transform.Find("Slot " +
-                        currentStockInfo[currentStockInfo.Count - difference + i].itemType.name));
+                    Destroy(instanceLocation.transform.GetChild(instanceLocation.transform.childCount - 1 - i).gameObject);
                 }
             }
         }

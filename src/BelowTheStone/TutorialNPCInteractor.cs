@@ -8,10 +8,6 @@ namespace BelowTheStone
         [SerializeField] string taskAlias = "";
         bool isDialogChangedByObjective = true;
 
-        void Start()
-        {
-        }
-
         void Update()
         {
             if (isDialogChangedByObjective && Tutorial.IsTaskCompleted(taskAlias))

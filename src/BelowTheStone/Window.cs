@@ -147,6 +147,7 @@ namespace BelowTheStone
             {
                 Color backgorundColor = Color.black;
                 backgorundColor.a = dimmedBcgTargetAlpha * animationPath;
+                dimmedBackground.color = backgorundColor;
             }
 
             if (canvasGroup != null)

@@ -44,13 +44,20 @@ namespace UnityEngine.InputSystem
             InputRuntime.pointerOver.AddRange(objects);
         }
 
-        // Calls OnPointerEnter on every enabled IPointerEnterHandler component of the object.
-        public static void PointerEnter(GameObject target) =>
-            EventSystem.Deliver<IPointerEnterHandler>(target, PointerEventData.InputButton.Left, false, (h, e) => h.OnPointerEnter(e));
+        // Calls OnPointerEnter on every enabled IPointerEnterHandler component of the object and of each of its
+        // parents, as Unity's EventSystem does when the pointer enters a child.
+        public static void PointerEnter(GameObject target)
+        {
+            for (Transform t = target != null ? target.transform : null; t != null; t = t.parent)
+                EventSystem.Deliver<IPointerEnterHandler>(t.gameObject, PointerEventData.InputButton.Left, false, (h, e) => h.OnPointerEnter(e));
+        }
 
-        // Calls OnPointerExit on every enabled IPointerExitHandler component of the object.
-        public static void PointerExit(GameObject target) =>
-            EventSystem.Deliver<IPointerExitHandler>(target, PointerEventData.InputButton.Left, false, (h, e) => h.OnPointerExit(e));
+        // Calls OnPointerExit on every enabled IPointerExitHandler component of the object and of each of its parents.
+        public static void PointerExit(GameObject target)
+        {
+            for (Transform t = target != null ? target.transform : null; t != null; t = t.parent)
+                EventSystem.Deliver<IPointerExitHandler>(t.gameObject, PointerEventData.InputButton.Left, false, (h, e) => h.OnPointerExit(e));
+        }
 
         // Calls OnPointerDown on the handlers of the object, or of its nearest parent that has one.
         public static void PointerDown(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left) =>

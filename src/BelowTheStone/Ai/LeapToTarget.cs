@@ -63,7 +63,7 @@ namespace BelowTheStone.Ai
             startLocation = transform.position;
             
             leapDirection = leapLocation - startLocation;
-            leapLocation = leapLocation + (leapLocation.normalized * 0.4f);
+            leapLocation = leapLocation + (leapDirection.normalized * 0.4f);
             float distance = (leapLocation - startLocation).magnitude ;
             leapDirection.Normalize();
             if (leapDirection.y > 0)

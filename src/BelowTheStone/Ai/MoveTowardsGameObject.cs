@@ -78,7 +78,7 @@ namespace BelowTheStone.Ai
                 charMover.MoveToLocation(targetObject.Value.transform.position, usePathfinding, true);
             }
 
-            followTimer = followDuration;
+            followTimer = followDuration > 0 ? followDuration : float.MaxValue;
         }
 
         public override TaskStatus OnUpdate()

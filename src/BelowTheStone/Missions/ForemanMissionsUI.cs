@@ -99,6 +99,9 @@ namespace BelowTheStone.Missions
             {
                 MissionInfo mInfo = (index < this.assignedMissions.Count) ? this.assignedMissions[index] : null;
                 assignedSelector.SetMission(mInfo);
+                // assigned selectors send the offered mission's index, and stay assigned
+                assignedSelector.missionListIndex = this.foremanMissions.IndexOf(mInfo);
+                assignedSelector.assigned = true;
                 index++;
             }
 
@@ -165,6 +168,12 @@ namespace BelowTheStone.Missions
             MissionInfo mInfo = this.foremanMissions[missionListIndex];
             Game.SessionData.RemoveNewMission(mInfo);
             this.assignedMissions.Remove(mInfo);
+
+            if (missionListIndex < this.missionSelectors.Count)
+            {
+                this.missionSelectors[missionListIndex].assigned = false;
+                this.missionSelectors[missionListIndex].Deselect();
+            }
 
             this.uiSoundPlayer.PlaySoundEffect(removeMissionSound);
             this.rewardIcons[this.missionsAssigned - 1].Select(false);

@@ -16,7 +16,7 @@ namespace BelowTheStone.Missions
         {
             new MissionType{missionNameID = "collect", displayName="Collect Item", missionInfo="You must collect a certain amount of items for the kingdom."},
             new MissionType{missionNameID = "kill", displayName="Bounty Hunt (kill creature)", missionInfo = "You must kill a certain amount of monsters to make the caves safer for other dwarves."},
-            
+            new MissionType{missionNameID = "mine", displayName="Mine Ore", missionInfo = "You must mine a certain amount of ore walls for the kingdom."},
         };
 
         /// <summary>

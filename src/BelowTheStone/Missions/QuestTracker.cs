@@ -100,6 +100,7 @@ namespace BelowTheStone.Missions
             {
                 queryLabel.Clear();
                 queryLabel.gameObject.SetActive(false);
+                instance.activeQuestTrackerLabels.Remove(queryLabel);
             }
 
             if (track && queryLabel == null)
@@ -111,16 +112,20 @@ namespace BelowTheStone.Missions
 
                 queryLabel.gameObject.SetActive(true);
                 queryLabel.Setup(mission);
+                instance.activeQuestTrackerLabels.Add(queryLabel);
             }
-
-            instance.activeQuestTrackerLabels.Add(queryLabel);
         }
 
         public static void CreateAnimatedItemUIEffect(int missionIndex, ItemDropEntity itemPickedUp, BelowTheStone.InventorySystem.ItemStack itemTaken, CollectMissionInfo collectMission)
         {
             Vector2 worldPosition = Camera.main.WorldToScreenPoint(itemPickedUp.ObjectPosition());
 
-            Vector2 targetPosition = instance.activeQuestTrackerLabels[missionIndex].icon.rectTransform.position;
+            // the label tracking this mission (labels follow the tracking order, not the mission index)
+            QuestTrackerLabel label = instance.activeQuestTrackerLabels.Find(l => l.CurrentMission?.MissionInfo == collectMission);
+            if (label == null)
+                return;
+
+            Vector2 targetPosition = label.icon.rectTransform.position;
 
             AnimatedItemUIController.CreateAnimatedItem(itemTaken.ItemType.InventorySprite, worldPosition, targetPosition);
         }

@@ -26,6 +26,11 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => EngineHost.OpenedUrls.Add(url);
 
-        public static void Quit() => EngineHost.QuitRequested = true;
+        // As a player does on quitting, PlayerPrefs are written to disk.
+        public static void Quit()
+        {
+            EngineHost.QuitRequested = true;
+            PlayerPrefs.Save();
+        }
     }
 }

@@ -52,6 +52,7 @@ namespace BelowTheStone.LevelSystem.LevelGen
                 if (rng.NextFloat() < 0.3f)
                 {
                     if (largeStrucSet.Contains((Vector2Int)largeStart) == false && 
+                        level.levelGrid.IsBlockPositionInLevel(largeStart) &&
                         level.levelGrid.IsBlockPositionInLevel(largeStart + new BlockPosition(LargeRegion, LargeRegion)))
                         largeStrucSet.Add((Vector2Int)largeStart);
                 }

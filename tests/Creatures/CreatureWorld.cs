@@ -1,0 +1,139 @@
+// Builders for the Creatures tests: the scene's game state, the player and creatures with their real components,
+// as the cave scene and the creature prefabs would hold them.
+using BehaviorDesigner.Runtime;
+using BelowTheStone.Animation;
+using BelowTheStone.Databases;
+using BelowTheStone.EntityEffects;
+using BelowTheStone.LevelSystem;
+using BelowTheStone.NewDatabase;
+using UnityEngine;
+
+namespace BelowTheStone.Tests
+{
+    public abstract class CreatureTest : EngineTest
+    {
+        protected GameState State;
+        protected SODatabase Db;
+
+        protected CreatureTest()
+        {
+            Db = ScriptableObject.CreateInstance<SODatabase>();
+            SODatabase.AllDatabases = new[] { Db };
+            Entities.db = Db;
+            LevelManager.CurrentLevel = null;
+            Time.timeScale = 1;
+            BelowTheStoneMainLogic.SetCurrentGameStateClean(GameState.Type.cave);
+
+            var stateObj = new GameObject("Game State");
+            stateObj.SetActive(false);
+            State = stateObj.AddComponent<GameState>();
+            State.type = GameState.Type.cave;
+            State.gameDefines = ScriptableObject.CreateInstance<GameDefines>();
+            State.sessionData = ScriptableObject.CreateInstance<SessionData>();
+            stateObj.SetActive(true);
+            State.sessionData.Clear();
+
+            BelowTheStoneMainLogic.BTSControlls = new BTSControlls();
+            BelowTheStoneMainLogic.UIActions = BelowTheStoneMainLogic.BTSControlls.UI;
+            BelowTheStoneMainLogic.PlayerActions = BelowTheStoneMainLogic.BTSControlls.Player;
+            new GameObject("Item Pickup Indicator");
+        }
+
+        protected static T Asset<T>(string nameId, string category = null) where T : DatabaseElement
+        {
+            var asset = ScriptableObject.CreateInstance<T>();
+            asset.name = nameId;
+            Set(asset, "nameID", nameId);
+            if (category != null)
+                Set(asset, "category", category);
+            return asset;
+        }
+
+        /// <summary>A database holding the given elements (entities, items, effects), as the game's SODatabase asset.</summary>
+        protected void Register(params DatabaseElement[] elements)
+        {
+            foreach (var e in elements)
+                Db.MasterList.Add(e);
+            Db.Init();
+        }
+
+        /// <summary>The "item_drop" entity the loot drops become: an entity object with a body.</summary>
+        protected void ItemDropEntity()
+        {
+            var prefab = new GameObject("Item Drop");
+            prefab.SetActive(false);
+            prefab.AddComponent<Rigidbody2D>();
+            prefab.AddComponent<EntityObject>();
+            EngineHost.RegisterAsset("Item Drop", prefab);
+            prefab.SetActive(true);
+            var type = Asset<EntityType>("item_drop", "Entity");
+            Set(type, "entityPrefabVariants", new System.Collections.Generic.List<GameObject> { prefab });
+            Register(type);
+        }
+
+        /// <summary>A creature as its prefab holds it: body, damage receiver, creature, mover, effects, senses and a behaviour tree.</summary>
+        protected static GameObject Creature(string name, Vector2 position, int health, CreatureEntityType type = null, bool asPrefab = false, bool activate = true)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.tag = "Enemy";
+            go.layer = LayerMask.NameToLayer("Hitbox");
+            go.transform.position = position;
+            go.AddComponent<Rigidbody2D>();
+            go.AddComponent<CircleCollider2D>().radius = 0.3f;
+            go.AddComponent<DamageReciever>();
+            var creature = go.AddComponent<CreatureObject>();
+            Set(creature, "health", new Health(health));
+            Set(creature, "creatureEntity", type);
+            go.AddComponent<CharacterMover>();
+            go.AddComponent<EffectHandler>();
+            go.AddComponent<AiTargeter>();
+            go.AddComponent<BehaviorTree>();
+            if (asPrefab)
+            {
+                go.AddComponent<EntityObject>();
+                EngineHost.RegisterAsset(name, go);
+            }
+            go.SetActive(activate);
+            return go;
+        }
+
+        /// <summary>The player as the cave scene holds it (PlayerObject sets PlayerObject.Client).</summary>
+        protected static PlayerObject Player(Vector2 position, int health = 100)
+        {
+            var go = Creature("Player", position, health, activate: false);
+            go.tag = "Player";
+            Object.Destroy(go.GetComponent<AiTargeter>());
+            go.AddComponent<PlayerInventoryScript>();
+            go.AddComponent<ItemEquipper>();
+            var anim = go.AddComponent<SpriteAnimationController>();
+            anim.spriteLogic = new System.Collections.Generic.List<SpriteAnimationLogicBase>
+            {
+                new DeathAnimationLogic(), new StunAnimationLogic(), new WalkingAnimationLogic()
+            };
+            anim.enabled = false;
+            var player = go.AddComponent<PlayerObject>();
+            player.materialVegetation = new Material((Shader)null);
+            player.escapeDirectionArrow = new GameObject("Arrow").transform;
+            player.escapeDirectionArrow.parent = go.transform;
+            go.SetActive(true);
+            return player;
+        }
+
+        protected static CreatureEntityType CreatureType(string nameId, int baseHealth, params ItemType[] loot)
+        {
+            var type = Asset<CreatureEntityType>(nameId, "Entity");
+            Set(type, "baseHealth", baseHealth);
+            var group = new WeightedLoot.LootGroup { items = loot, chance = 1, amount = loot.Length };
+            var weighted = new WeightedLoot();
+            Set(weighted, "groups", loot.Length == 0 ? new WeightedLoot.LootGroup[0] : new[] { group });
+            Set(type, "loot", weighted);
+            return type;
+        }
+
+        protected static void Run(GameObject creature, BehaviorDesigner.Runtime.Tasks.Task task)
+        {
+            creature.GetComponent<BehaviorTree>().RootTask = task;
+        }
+    }
+}
