@@ -205,7 +205,7 @@ namespace BelowTheStone
                 }
             }
 
-            if (spawned.Count > MaxEntitiesAtOnce)
+            if (spawned.Count >= MaxEntitiesAtOnce)
             {
                 return true;
             }

@@ -289,6 +289,8 @@ namespace BelowTheStone
             s_shoreDistortionV_ID = Shader.PropertyToID("_ShoreDistortionV");
             s_shoreSwirl_ID = Shader.PropertyToID("_ShoreSwirl");
             s_shoreSpeed_ID= Shader.PropertyToID("_ShoreSpeed");
+            s_shoreStart_ID = Shader.PropertyToID("_ShoreStart");
+            s_shoreEnd_ID = Shader.PropertyToID("_ShoreEnd");
             s_groundTint_ID = Shader.PropertyToID("_GroundTint");
             s_waterTint_ID = Shader.PropertyToID("_WaterTint");
             Init();
@@ -329,6 +331,8 @@ namespace BelowTheStone
                                 {
                                     set.m_count--;
                                     set.m_objs[j] = set.m_objs[set.m_count];
+                                    set.m_instMatrix[j] = set.m_instMatrix[set.m_count];
+                                    set.m_instData[j] = set.m_instData[set.m_count];
                                     j--;
                                 }
                                 else

@@ -135,5 +135,36 @@ namespace BelowTheStone.Tests
         {
             creature.GetComponent<BehaviorTree>().RootTask = task;
         }
+
+        /// <summary>The cave scene's level, generated as the game does, with a room of air x,y in -6..6 walled with dirt
+        /// (plus the walls asked for), its chunks loaded around the player.</summary>
+        protected Level Cave(Transform player, System.Func<int, int, bool> wall)
+        {
+            string streaming = System.IO.Path.Combine(DataPath, "StreamingAssets");
+            System.IO.Directory.CreateDirectory(streaming);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(streaming, "LevelChunkSize.txt"), "8");
+            EngineHost.StreamingAssetsPath = streaming;
+            SODatabase.AllDatabases = new[] { LevelContent.Database, Db };
+            BelowTheStone.Host.Content.Register();
+            new GameObject("Pathfinding", typeof(PathfindingManager));
+            new GameObject("Debug", typeof(DebugScreen));
+            Rand.SetSeed(12345);
+            Entities.db = LevelContent.Database; // the level content's entities, for generation
+            LevelManager.CreateAndGenerateFreshLevel(LevelTest.Layer(), 8);
+            Entities.db = Db;
+            Level level = LevelManager.CurrentLevel;
+            for (int x = -8; x <= 8; x++)
+            {
+                for (int y = -8; y <= 8; y++)
+                {
+                    var p = new BlockPosition(x, y);
+                    bool solid = System.Math.Abs(x) > 6 || System.Math.Abs(y) > 6 || wall(x, y);
+                    level.SetBlock(p, level.GetTile(p), solid ? LevelContent.Get<BlockType>("dead_dirt") : Blocks.AIR);
+                }
+            }
+            LevelTest.CaveScene(player, 3);
+            EngineHost.Step(15);
+            return level;
+        }
     }
 }

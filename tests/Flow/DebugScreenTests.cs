@@ -151,5 +151,86 @@ namespace BelowTheStone.Tests
             Assert.Equal(8, LevelManager.CurrentLevel.levelGrid.levelSizeInChunks);
             Assert.Equal("", Exceptions);
         }
+
+        [Fact]
+        public void GiveItemPutsTheTypedItemIntoThePlayersInventory()
+        {
+            EngineHost.DebugBuild = true;
+            ItemType bar = Element<ItemType>("Item", "copper_bar");
+            CaveData(bar);
+            EngineHost.RegisterScene("MainMenu", () => State(GameState.Type.mainMenu));
+            EngineHost.RegisterScene("KingdomScene", () =>
+            {
+                State(GameState.Type.kingdom);
+                Player();
+            });
+            StartGame();
+            EngineHost.Step();
+            BelowTheStoneMainLogic.LoadGameState(GameState.Type.kingdom);
+            EngineHost.Step();
+            F3();
+
+            HostGUI.Type("test_item 1", "copper_bar 5");
+            Click("Give Item");
+            var given = Session.PlayerInventory.MainInventory.GetStack(0);
+            Assert.Same(bar, given.ItemType);
+            Assert.Equal(5, given.StackSize);
+            Assert.EndsWith("Added 5 copper_bar to inventory" + Environment.NewLine, Console);
+            Assert.Equal("", Exceptions);
+        }
+
+        [Fact]
+        public void PreviewsPrintTheLevelsCavesBiomesAndOres()
+        {
+            EngineHost.DebugBuild = true;
+            CaveLayer layer = CaveData();
+            BiomeType biome = layer.Biomes[0].biome;
+            OreType tin = Databases.Ores.GetOre("tin_ore");
+
+            // the level as generation leaves it: one chunk, all in the biome, air but for two blocks, one holding tin
+            new GameObject("Pathfinding", typeof(PathfindingManager));
+            var level = new Level(1, new ChunkPosition(-1, -1));
+            foreach (BlockPosition p in LevelUtil.IterateLevel(level))
+            {
+                level.GetTile(p).SetBiome(biome);
+            }
+            level.GetBlockState(new BlockPosition(-6, -7)).SetBlock(biome.MainBlock);
+            level.GetBlockState(new BlockPosition(-3, -2)).SetBlock(biome.MainBlock);
+            level.GetBlockState(new BlockPosition(-3, -2)).SetOre(tin);
+            LevelManager.CurrentLevel = level;
+            // chunks stream once the level is marked generated; this scene holds no chunk prefab
+            LevelManager.levelIsGenerated = false;
+
+            EngineHost.RegisterScene("MainMenu", () => State(GameState.Type.mainMenu));
+            EngineHost.RegisterScene("CaveScene", () =>
+            {
+                State(GameState.Type.cave);
+                Transform player = Player().transform;
+                Make<ChunkManager>("Chunks", c => Set(c, "playerTransform", player));
+            });
+            StartGame();
+            EngineHost.Step();
+            BelowTheStoneMainLogic.LoadGameState(GameState.Type.cave);
+            EngineHost.Step();
+            F3();
+
+            Texture2D Print(string label)
+            {
+                Click("Generate " + label + " Preview");
+                Assert.EndsWith("Generated " + label + " Preview" + Environment.NewLine, Console);
+                var map = (Texture2D)Get(Screen, "printedMap");
+                Assert.Equal(8, map.width);
+                return map;
+            }
+            Texture2D cave = Print("Cave");
+            Assert.Equal(Color.white, cave.GetPixel(2, 1));
+            Assert.Equal(Color.white, cave.GetPixel(5, 6));
+            Assert.Equal(Color.black, cave.GetPixel(1, 2));
+            Assert.Equal(biome.DebugColor, Print("Biome").GetPixel(4, 4));
+            Texture2D ores = Print("Ore");
+            Assert.Equal(new Color32(255, 128, 0, 255), (Color32)ores.GetPixel(5, 6)); // the ore sprite's orange, in 8 bits
+            Assert.Equal(Color.black, ores.GetPixel(2, 1));
+            Assert.Equal("", Exceptions);
+        }
     }
 }

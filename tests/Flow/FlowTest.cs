@@ -210,40 +210,57 @@ namespace BelowTheStone.Tests
             Hidden("Inventory Slot - Accessory 2", accessory, slot);
         });
 
+        /// <summary>The player as a scene holds it: body, creature, inventory, equipper, animations (sets PlayerObject.Client).</summary>
+        protected static PlayerObject Player()
+        {
+            new GameObject("Item Pickup Indicator", typeof(ItemPickupIndicatorController));
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            go.tag = "Player";
+            go.AddComponent<Rigidbody2D>();
+            go.AddComponent<CircleCollider2D>().radius = 0.3f;
+            go.AddComponent<DamageReciever>();
+            Set(go.AddComponent<CreatureObject>(), "health", new Health(100));
+            go.AddComponent<CharacterMover>();
+            go.AddComponent<PlayerInventoryScript>();
+            go.AddComponent<ItemEquipper>();
+            var anim = go.AddComponent<Animation.SpriteAnimationController>();
+            anim.spriteLogic = new System.Collections.Generic.List<Animation.SpriteAnimationLogicBase>
+            {
+                new Animation.DeathAnimationLogic(), new Animation.StunAnimationLogic(), new Animation.WalkingAnimationLogic()
+            };
+            anim.enabled = false;
+            var player = go.AddComponent<PlayerObject>();
+            player.materialVegetation = new Material((Shader)null);
+            player.escapeDirectionArrow = new GameObject("Arrow").transform;
+            player.escapeDirectionArrow.parent = go.transform;
+            go.SetActive(true);
+            return player;
+        }
+
         /// <summary>
-        /// The smallest data set one cave layer generates from (blocks, floors, the dead_dirt biome, the ores and
-        /// entities the generators name), in a database the start loads; returns the layer.
+        /// The data set one cave layer generates from (the level tests' content: blocks, floors, the dead_dirt biome, the
+        /// ores and entities the generators name) with the given elements joined, in the database the start loads;
+        /// returns a layer of the one biome.
         /// </summary>
         protected static CaveLayer CaveData(params DatabaseElement[] more)
         {
-            BlockType dirt = Element<BlockType>("Block", "dead_dirt");
-            BiomeType biome = Element<BiomeType>("Biome", "dead_dirt");
-            Set(biome, "mainBlock", dirt);
-            var elements = new System.Collections.Generic.List<DatabaseElement>
+            // The database classes (Blocks, Ores, ItemDB, ...) keep the first database they see in statics, once per
+            // run (a static constructor runs once): the content is made once, outliving the engine resets.
+            SODatabase db = LevelContent.Database;
+            foreach (DatabaseElement e in more)
             {
-                Element<BlockType>("Block", "air"), dirt, Element<BlockType>("Block", "dungeon_brick"),
-                Element<FloorTileType>("FloorTile", "air"), Element<FloorTileType>("FloorTile", "kingdom_brick"), biome,
-                Element<EntityType>("Entity", "dungeon_torch"), Element<EntityType>("Entity", "loot_chest"),
-                Element<EntityType>("Entity", "loot_chest_dungeon_epic"), Element<EntityType>("Entity", "wooden_crate")
-            };
-            foreach (string ore in new[] { "coal_ore", "tin_ore", "copper_ore", "iron_ore", "fossil_ore", "amethyst_ore", "lead_ore", "weak_wall_modifier" })
-            {
-                elements.Add(Element<OreType>("Ore", ore));
+                db.MasterList.Add(e);
             }
-            elements.AddRange(more);
-            var db = ScriptableObject.CreateInstance<SODatabase>();
-            db.Init(elements.ToArray());
+            db.Init();
             EngineHost.RegisterAsset("Database", db);
-
-            // The database classes keep the first database they see in statics; a previous test's is dropped.
-            SODatabase.AllDatabases = new[] { db };
             foreach (Type t in new[] { typeof(Databases.Blocks), typeof(Databases.FloorTiles), typeof(Databases.Biomes), typeof(Databases.Ores), typeof(Databases.Entities), typeof(Databases.ItemDB) })
             {
-                t.TypeInitializer.Invoke(null, null);
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
             }
 
             var layer = ScriptableObject.CreateInstance<CaveLayer>();
-            layer.Biomes.Add(new BiomeGenerationInfo { biome = biome });
+            layer.Biomes.Add(new BiomeGenerationInfo { biome = LevelContent.Get<BiomeType>("dead_dirt") });
             return layer;
         }
 

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BelowTheStone.Tests
 {
-    public class HeldItemTests : ItemsTest
+    public partial class HeldItemTests : ItemsTest
     {
         /// <summary>A creature as its prefab holds it: body, hitbox layer, damage receiver, health.</summary>
         static CreatureObject Creature(Vector2 at, int health)
@@ -20,6 +20,7 @@ namespace BelowTheStone.Tests
             go.GetComponent<CircleCollider2D>().isTrigger = true;
             Set(go.AddComponent<DamageReciever>(), "showDamageIndicator", false);
             go.AddComponent<CharacterMover>();
+            go.AddComponent<BelowTheStone.EntityEffects.EffectHandler>();
             var creature = go.AddComponent<CreatureObject>();
             Set(creature, "health", new Health(health));
             go.SetActive(true);

@@ -22,6 +22,7 @@ namespace BelowTheStone.Tests
         protected void World(GameState.Type type = GameState.Type.kingdom, params DatabaseElement[] content)
         {
             GameState.current = null;
+            LevelSystem.LevelManager.CurrentLevel = null;
             Game.Pause(false);
             EngineHost.RegisterAsset("Mixer", ScriptableObject.CreateInstance<UnityEngine.Audio.AudioMixer>());
             Game.LoadAndInit();

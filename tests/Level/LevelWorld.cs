@@ -188,7 +188,7 @@ namespace BelowTheStone.Tests
         }
 
         /// <summary>A cave layer asset with the one biome and the given main ores.</summary>
-        protected static CaveLayer Layer(params OreType[] ores)
+        protected internal static CaveLayer Layer(params OreType[] ores)
         {
             var layer = ScriptableObject.CreateInstance<CaveLayer>();
             Set(layer, "biomes", new List<BiomeGenerationInfo> { new BiomeGenerationInfo { biome = LevelContent.Get<BiomeType>("dead_dirt"), offset = 0, width = 1, scale = 1 } });
@@ -238,7 +238,7 @@ namespace BelowTheStone.Tests
 
         /// <summary>The cave scene's level objects: LevelManager, the chunk and block prefabs, the floor-edge and
         /// water sprite lists, a ChunkManager following the player.</summary>
-        protected ChunkManager CaveScene(Transform player, int loadDistance)
+        protected internal static ChunkManager CaveScene(Transform player, int loadDistance)
         {
             new GameObject("LevelManager", typeof(LevelManager));
             EngineHost.RegisterAsset("DefaultFloorEdgeTile", LevelContent.Loaded(Set(ScriptableObject.CreateInstance<SpriteList>(), "sprites", LevelContent.Sprites(47))));

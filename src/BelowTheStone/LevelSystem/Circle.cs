@@ -84,6 +84,10 @@ namespace BelowTheStone.LevelSystem
 
             ChunkPosition chunkPos = ChunkPosition.DetermineFromWorldPosition(point);
             var (xI, yI) = levelGrid.GetChunkPositionIndex(chunkPos);
+            if (!circleData.IsInGrid(xI, yI))
+            {
+                return false;
+            }
             var cell = circleData.Grid[circleData.coordToIndex(xI, yI)];
 
             if (cell == null)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Material, MaterialPropertyBlock and Shader: property ids are stable ints; values change nothing.
+// Stand-in for Unity's Material, MaterialPropertyBlock and Shader: property ids are stable ints; values change nothing (global floats are kept).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -93,9 +93,14 @@ namespace UnityEngine
             return shader;
         }
 
+        static readonly Dictionary<int, float> globalFloats = new Dictionary<int, float>();
+
         public static void SetGlobalFloat(int nameID, float value)
         {
+            globalFloats[nameID] = value;
         }
+
+        public static float GetGlobalFloat(string name) => globalFloats.TryGetValue(PropertyToID(name), out float value) ? value : 0f;
 
         public static void SetGlobalColor(int nameID, Color value)
         {
