@@ -35,7 +35,7 @@ public class HurtOverlay : MonoBehaviour
 
     public void Show()
     {
-        if (timer > 0.6f)
+        if (shown && timer > 0.6f)
         {
             timer = 0.4f;
         }
