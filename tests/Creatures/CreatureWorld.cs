@@ -1,5 +1,7 @@
 // Builders for the Creatures tests: the scene's game state, the player and creatures with their real components,
 // as the cave scene and the creature prefabs would hold them.
+using System.Collections.Generic;
+using System.Linq;
 using BehaviorDesigner.Runtime;
 using BelowTheStone.Animation;
 using BelowTheStone.Databases;
@@ -166,5 +168,27 @@ namespace BelowTheStone.Tests
             EngineHost.Step(15);
             return level;
         }
+
+        /// <summary>An object made inactive, so that its components are wired before their Awake.</summary>
+        protected static GameObject Inactive(string name, float x, float y)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.position = new Vector3(x, y, 0);
+            return go;
+        }
+
+        /// <summary>A prefab asset registered under its name.</summary>
+        protected static GameObject Prefab(string name)
+        {
+            var go = Inactive(name, 0, 0);
+            EngineHost.RegisterAsset(name, go);
+            go.SetActive(true);
+            return go;
+        }
+
+        /// <summary>The live objects of that name.</summary>
+        protected static List<GameObject> Live(string name) =>
+            Resources.FindObjectsOfTypeAll<Transform>().Where(t => t != null && t.name == name && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ToList();
     }
 }

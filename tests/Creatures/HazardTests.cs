@@ -178,27 +178,8 @@ namespace BelowTheStone.Tests
             return go;
         }
 
-        private static List<GameObject> Live(string name) =>
-            Resources.FindObjectsOfTypeAll<Transform>().Where(t => t != null && t.name == name && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ToList();
-
         private static ItemType[] Drops() => Resources.FindObjectsOfTypeAll<EntityObject>().Where(e => e != null && e.gameObject.activeInHierarchy)
             .Select(e => e.EntityData.EntityProperties.GetProperty<ItemDropStack>().ItemStack.ItemType).ToArray();
-
-        private static GameObject Inactive(string name, float x, float y)
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            go.transform.position = new Vector3(x, y, 0);
-            return go;
-        }
-
-        private static GameObject Prefab(string name)
-        {
-            var go = Inactive(name, 0, 0);
-            EngineHost.RegisterAsset(name, go);
-            go.SetActive(true);
-            return go;
-        }
 
         // spikes as their prefab holds them: the trigger, the up/down animation whose ends call OnUp/OnDown
         private static GameObject Spikes(Vector2 at)

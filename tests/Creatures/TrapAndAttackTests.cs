@@ -118,23 +118,5 @@ namespace BelowTheStone.Tests
             Assert.False(Air(4, 0) || Air(1, -3) || Air(3, -2), "beyond the blast");
         }
 
-        private static GameObject Inactive(string name, float x, float y)
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            go.transform.position = new Vector3(x, y, 0);
-            return go;
-        }
-
-        private static GameObject Prefab(string name)
-        {
-            var go = Inactive(name, 0, 0);
-            EngineHost.RegisterAsset(name, go);
-            go.SetActive(true);
-            return go;
-        }
-
-        private static List<GameObject> Live(string name) =>
-            Resources.FindObjectsOfTypeAll<Transform>().Where(t => t != null && t.name == name && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ToList();
     }
 }
