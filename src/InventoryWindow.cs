@@ -1,7 +1,9 @@
 /*
  * Refreshes the gold label from the session's bank gold on every update, and lets the back button
- * be hidden.
+ * be hidden. Binds the bag's UI slots, in the order they stand, to the player's main inventory
+ * slots and keeps their display current.
  */
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +13,21 @@ public class InventoryWindow : Window
 {
     public Button buttonBack;
     public TextMeshProUGUI labelGold;
+
+    private List<InventoryUISlot> inventorySlots = new List<InventoryUISlot>();
+
+    private void Start()
+    {
+        foreach (Transform child in transform.Find("Slots - Inventory"))
+        {
+            var uiSlot = child.GetComponent<InventoryUISlot>();
+            if (uiSlot != null)
+            {
+                uiSlot.CurrentSlot = Game.SessionData.PlayerInventory.GetMainSlot(inventorySlots.Count);
+                inventorySlots.Add(uiSlot);
+            }
+        }
+    }
 
     public void ShowBackButton(bool show)
     {
@@ -34,5 +51,9 @@ public class InventoryWindow : Window
     protected override void OnUpdate()
     {
         labelGold.text = Game.SessionData.BankGold.ToString();
+        foreach (var uiSlot in inventorySlots)
+        {
+            uiSlot.UpdateItemDisplay();
+        }
     }
 }

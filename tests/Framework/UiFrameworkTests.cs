@@ -119,8 +119,6 @@ namespace BelowTheStone.Tests
             var back = new UIInputAction("Back", InputActionReference.Create(BelowTheStoneMainLogic.UIActions.Cancel), Spr("east", 24), null, true, false);
             Set(hud.master, "inventoryOrganizationUIInputActions", new List<UIInputAction> { back });
             EngineHost.Step();
-            for (int i = 0; i < hud.bag.Count; i++)
-                hud.bag[i].UISlot.CurrentSlot = session.PlayerInventory.GetMainSlot(i);
 
             // A pad plugged in: the UI input manager takes the pad scheme and hides the cursor.
             HostInput.ConnectGamepad();

@@ -149,14 +149,22 @@ namespace BelowTheStone.Tests
             ArmorInventory armour = Inv.ArmorInventory;
             bag.SetStack(0, Stack(coal, 7));
             bag.SetStack(11, Stack(gloves, 1));
-            InventoryUISlotInteraction hotbar0 = UISlot("hotbar 0", Hotbar, bag.GetSlot(0), Panel()), bag11 = UISlot("bag 11", Bag, bag.GetSlot(11), Panel());
+            InventoryUISlotInteraction hotbar0 = UISlot("hotbar 0", Hotbar, bag.GetSlot(0), Panel());
 
-            // The armour window binds its head/shoulders/chest/glove slots and then the accessories.
+            // The player's inventory window as the scene holds it: it binds its bag slots to main slots 10 and on,
+            // and its armour part its head/shoulders/chest/glove slots and then the accessories.
             var window = Panel().gameObject;
+            window.name = "Player Inventory";
             window.SetActive(false);
+            var inventoryWindow = window.AddComponent<InventoryWindow>();
+            inventoryWindow.labelGold = new GameObject("Gold", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            var bagSlotsContainer = new GameObject("Slots - Inventory").transform;
             var body = new GameObject("Slots - Equipment - Armor").transform;
             var accessories = new GameObject("Slots - Equipment - Accessory").transform;
-            body.parent = accessories.parent = window.transform;
+            bagSlotsContainer.parent = body.parent = accessories.parent = window.transform;
+            var bagSlots = new InventoryUISlotInteraction[PlayerInventory.INVENTORY_SIZE];
+            for (int i = 0; i < bagSlots.Length; i++)
+                bagSlots[i] = UISlot("Inventory Slot - Item " + i, Bag, null, bagSlotsContainer);
             var parts = new[] { ClothingBodyPart.Head, ClothingBodyPart.Shoulder, ClothingBodyPart.Chest, ClothingBodyPart.Glove };
             var armourSlots = new InventoryUISlotInteraction[4];
             for (int i = 0; i < 4; i++)
@@ -168,6 +176,8 @@ namespace BelowTheStone.Tests
             armorUI.armorTotalStatLable = window.AddComponent<TMPro.TextMeshProUGUI>();
             window.SetActive(true);
             EngineHost.Step();
+            for (int i = 0; i < bagSlots.Length; i++)
+                Assert.Same(Inv.GetMainSlot(i), bagSlots[i].UISlot.CurrentSlot);
             for (int i = 0; i < 4; i++)
                 Assert.Same(armour.GetArmorSlot(parts[i]), armourSlots[i].UISlot.CurrentSlot);
             Assert.Same(armour.GetAccessorySlot(0), accessory0.UISlot.CurrentSlot);
@@ -177,9 +187,9 @@ namespace BelowTheStone.Tests
             Click(hotbar0); // hotbar -> bag
             Assert.True(bag.GetSlot(0).IsEmpty);
             Assert.Equal(7, bag.GetStack(10).StackSize);
-            Click(UISlot("bag 10", Bag, bag.GetSlot(10), Panel())); // bag -> hotbar
+            Click(bagSlots[0]); // bag -> hotbar
             Assert.Equal(7, bag.GetStack(0).StackSize);
-            Click(bag11); // clothing -> its armour slot
+            Click(bagSlots[1]); // clothing -> its armour slot
             Assert.Equal(gloves, armour.GetArmorItem(ClothingBodyPart.Glove).ItemType);
             Assert.True(bag.GetSlot(11).IsEmpty);
             Assert.Equal("2", armorUI.armorTotalStatLable.text);
@@ -200,6 +210,17 @@ namespace BelowTheStone.Tests
             Click(armourSlots[0]);
             Assert.Equal(helmet, armour.GetArmorItem(ClothingBodyPart.Head).ItemType);
             Assert.True(PlayerInventory.ClientCursorSlot.IsEmpty);
+
+            // A stack put in the bag shows on its UI slot, and a click there picks it up.
+            bag.SetStack(12, Stack(coal, 5));
+            EngineHost.Step();
+            var image = (UnityEngine.UI.Image)Get(bagSlots[2].GetComponent<ItemSlotUIVisuals>(), "itemImage");
+            Assert.True(image.enabled);
+            Assert.Equal("5", ((TMPro.TMP_Text)Get(bagSlots[2].GetComponent<ItemSlotUIVisuals>(), "stackSizeText")).text);
+            Click(bagSlots[2]);
+            Assert.Equal(5, PlayerInventory.ClientCursorSlot.ItemStack.StackSize);
+            Assert.True(bag.GetSlot(12).IsEmpty);
+            Assert.False(image.enabled);
         }
 
         [Fact]
