@@ -266,8 +266,9 @@ public class DialogWindow : Window
 
     protected override void OnStartHiding()
     {
-        OnClose.Invoke();
-        OnClose.RemoveAllListeners();
+        var onClose = OnClose;
+        OnClose = new UnityEngine.Events.UnityEvent();
+        onClose.Invoke();
     }
 
     public void OnHideAnimationEnd()

@@ -2,6 +2,7 @@
 // moves, and the escape pod's scene objects (summon button, area, sequence, pod, descent end screen),
 // wired as the cave scene holds them. The game's start, HUD and sound bank come from the Social rig.
 using System.Collections.Generic;
+using BelowTheStone.Animation;
 using BelowTheStone.Databases;
 using BelowTheStone.LevelSystem;
 using BelowTheStone.Missions;
@@ -30,13 +31,27 @@ namespace BelowTheStone.Tests
             return LevelManager.CurrentLevel;
         }
 
-        /// <summary>The player prefab's parts the escape touches: a body, its collider, the "Player" tag, empty hands.</summary>
+        /// <summary>The player as its prefab holds it: a body the physics moves, its collider, the "Player" tag, mover, creature, empty hands.</summary>
         protected PlayerObject Walker(Vector3 position)
         {
-            PlayerObject p = Player(position);
-            p.gameObject.tag = "Player";
-            p.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
-            p.gameObject.AddComponent<ItemEquipper>().enabled = false;
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            go.tag = "Player";
+            go.transform.position = position;
+            go.AddComponent<Rigidbody2D>();
+            go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+            go.AddComponent<DamageReciever>();
+            go.AddComponent<CharacterMover>();
+            Set(go.AddComponent<CreatureObject>(), "health", new Health(100));
+            go.AddComponent<ItemEquipper>().enabled = false;
+            var anim = go.AddComponent<SpriteAnimationController>();
+            anim.spriteLogic = new List<SpriteAnimationLogicBase> { new DeathAnimationLogic(), new StunAnimationLogic(), new WalkingAnimationLogic() };
+            anim.enabled = false; // no animation sheet here: the logics only take the player's state
+            PlayerObject p = go.AddComponent<PlayerObject>();
+            p.materialVegetation = new Material((Shader)null);
+            p.escapeDirectionArrow = new GameObject("Arrow").transform;
+            p.escapeDirectionArrow.parent = go.transform;
+            go.SetActive(true);
             return p;
         }
 

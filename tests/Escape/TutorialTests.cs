@@ -25,6 +25,13 @@ namespace BelowTheStone.Tests
             EngineHost.Step();
         }
 
+        private static void Walk(string control, int frames)
+        {
+            HostInput.Press(control);
+            EngineHost.Step(frames);
+            HostInput.Release(control);
+        }
+
         /// <summary>The designer grid: a ring of dirt walls around air, one cell left empty.</summary>
         private static LevelGridDesigner Designer()
         {
@@ -177,12 +184,15 @@ namespace BelowTheStone.Tests
             Assert.True(gate.gateCollider.enabled);
             Assert.Equal(1, Tutorial.ActiveTutorials());
 
-            // reaching the gate ends the last step and opens the gate; walking out returns to the kingdom
-            player.transform.position = new Vector3(19, 2, 0);
-            EngineHost.Step(3);
+            // walking round the NPC towards the gate ends the last step and opens the gate; walking out returns to the kingdom
+            Walk("<Keyboard>/w", 30);
+            Walk("<Keyboard>/d", 60);
+            Walk("<Keyboard>/s", 30);
+            Walk("<Keyboard>/d", 250);
+            Assert.InRange(player.transform.position.x, 17f, 18f);
             Assert.Equal(0, Tutorial.ActiveTutorials());
             Assert.False(gate.gateCollider.enabled);
-            player.transform.position = gate.transform.position;
+            Walk("<Keyboard>/d", 150);
             EngineHost.Step(150);
             Assert.Equal("KingdomScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal(GameState.Type.kingdom, BelowTheStoneMainLogic.CurrentGameState);
