@@ -75,7 +75,10 @@ namespace BelowTheStone
                         receiver.DealDamage(clampedDamage, transform.position, pickaxeDamage, pushForce);
                     
                     if (receiver.TargetDestroyed)
+                    {
+                        damageReceivers.RemoveAt(i);
                         i -= 1;
+                    }
                 }
 
                 if (!repeat)

@@ -55,6 +55,15 @@ namespace BelowTheStone.Tests
             Assert.Equal(18, rat.Health.value);
             Assert.Single(Live("Debris(Clone)"));
             Assert.True(rock == null, "the rock is gone");
+
+            // an area with no push that kills what stands in it ends its frame, and hurts the others in it once
+            var bat = Creature("Bat", new Vector2(1, 0), 5).GetComponent<CreatureObject>();
+            health = player.Health.value;
+            Area(AreaDamageDealer.Team.neutral);
+            EngineHost.Step(6);
+            Assert.False(bat.IsAlive);
+            Assert.Equal(health - 20, player.Health.value);
+            Assert.Equal(9, rat.Health.value); // the rock nudged it just past half the radius: 9 of the 20
         }
 
         [Fact]
