@@ -123,6 +123,7 @@ using UnityEngine.UI;
 			if( animatedItemPrefab == null)
 			{
 				Debug.LogError("CreateAnimatedItem Won't work becuase we don't have a reference to the prefab!");
+				return;
 			}
 
 			//sanity check
