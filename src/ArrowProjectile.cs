@@ -47,7 +47,7 @@ public class ArrowProjectile : MonoBehaviour
             Vector2 velocity = GetComponent<Rigidbody2D>().velocity;
             receiver.DealDamage(6, transform.position);
 
-            if(collision.attachedRigidbody.bodyType == RigidbodyType2D.Dynamic)
+            if(collision.attachedRigidbody && collision.attachedRigidbody.bodyType == RigidbodyType2D.Dynamic)
             {
                 collision.attachedRigidbody.AddForce(velocity.normalized*6,ForceMode2D.Impulse);
             }
