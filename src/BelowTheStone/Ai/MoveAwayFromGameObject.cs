@@ -49,7 +49,7 @@ namespace BelowTheStone.Ai
 
         public override TaskStatus OnUpdate()
         {
-            if (targetObject == null)
+            if (targetObject == null || targetObject.Value == null)
             {
                 return TaskStatus.Failure;
             }
