@@ -26,7 +26,7 @@ namespace BelowTheStone.Ai
             if (scaleStrengthWithDistance)
             {
                 float distanceFromPlayer = Vector2.Distance(PlayerObject.Client.ObjectPosition(), transform.position);
-                finalStrength = distanceStrengthCurve.Evaluate(distanceFromPlayer);
+                finalStrength = strength * distanceStrengthCurve.Evaluate(distanceFromPlayer);
             }
             CameraShake.Shake(finalStrength, 50.0f, duration, CameraShake.ShakeInfo.Easing.easeOut);
         }
