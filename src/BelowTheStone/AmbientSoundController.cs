@@ -179,6 +179,14 @@ namespace BelowTheStone
                     AudioSource newSource = AmbientSoundController.PlaceWaterSound(ChunkUtil.GetWorldPositionFromChunk(chunkData, blockPosition));
                     if (newSource != null)
                     {
+                        foreach (KeyValuePair<ChunkPosition, AudioSource> entry in waterSoundsInChunks)
+                        {
+                            if (entry.Value == newSource)
+                            {
+                                waterSoundsInChunks.Remove(entry.Key);
+                                break;
+                            }
+                        }
                         waterSoundsInChunks.Add(chunkData.ChunkPosition, newSource);
                     }
                     break; //stop searching after if we place a new sound source
