@@ -178,7 +178,7 @@ namespace BelowTheStone.Animation
                 SetRunning(true);
 
 
-                characterVisuals.SetSpriteIndex(frameIndex);
+                characterVisuals.SetSpriteIndex(currentAnimationClip.GetFrame(MathUtil.mod(frameIndex, currentAnimationClip.TotalFrames)).SpriteIndex);
                 characterVisuals.SetClip(currentAnimationName);
 
                 // "stun" always plays at 12 frames per second, and "death" is the only clip set to
