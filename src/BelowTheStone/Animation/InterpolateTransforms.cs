@@ -18,8 +18,8 @@ public class InterpolateTransforms : MonoBehaviour
     void Update()
     {
         transform.position = Vector3.Lerp(startTransform.position, endTransform.position, value);
-        transform.rotation = Quaternion.Euler(Vector3.Lerp(startTransform.rotation.eulerAngles,
-            endTransform.rotation.eulerAngles, value));
+        transform.rotation = Quaternion.Slerp(startTransform.rotation,
+            endTransform.rotation, value);
     }
 }
 }
