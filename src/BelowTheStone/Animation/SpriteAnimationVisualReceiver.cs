@@ -120,6 +120,7 @@ namespace BelowTheStone.Animation
             hatRenderer.sprite = headItem?.ClothingSprites?.GetSprite(clipName, spriteIndex) ?? null as Sprite;
 
             chestRenderer.sprite = chestItem?.ClothingSprites?.GetSprite(clipName, spriteIndex) ?? null as Sprite;
+            legsRenderer.sprite = legItem?.ClothingSprites?.GetSprite(clipName, spriteIndex) ?? null as Sprite;
             shoulderFrontRenderer.sprite = shoulderItem?.ClothingSprites?.GetSprite(clipName, spriteIndex) ?? null as Sprite;
             shoulderBackRenderer.sprite = shoulderItem?.ClothingSpritesAlt?.GetSprite(clipName, spriteIndex) ?? null as Sprite;
             
