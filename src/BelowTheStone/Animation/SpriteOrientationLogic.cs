@@ -28,9 +28,9 @@ namespace BelowTheStone.Animation
         public override int DetermineDirection()
         {
             bool flipped = facingDirection.x < 0;
-            var eulerRot = anim.transform.localRotation;
+            var eulerRot = anim.transform.localEulerAngles;
             eulerRot.y = flipped ? 180 : 0;
-            anim.transform.localRotation = eulerRot;
+            anim.transform.localEulerAngles = eulerRot;
             
             if (facingDirection.y > 0.1f) return 1;
             return 0;
