@@ -582,7 +582,7 @@ namespace BelowTheStone
                 }
 
                 // BOTTOM PADS; THE LAST SLOTS ARE LINKED TO THE HOTBAR
-                if (i < plrInventoryTransform.childCount - 1 - margin)
+                if (i < plrInventoryTransform.childCount - margin)
                 {
                     nav.Add(new UIInputNavigation(UIInputNavigation.Direction.down, plrInventoryTransform.GetChild(i + margin).GetComponent<InventoryUISlotInteraction>()));
                 }
