@@ -168,7 +168,7 @@ namespace BelowTheStone
                         // Turn and raycast until vector is clear
                         var totalRotation = 0f;
                         for (int i = 0; i < 5 && hit.collider; i++) {
-                            var rotation = 45f / hit.distance;
+                            var rotation = hit.distance > 0f ? 45f / hit.distance : 45f;
                             totalRotation += Mathf.Abs(totalRotation) + rotation * (Mathf.Sign(totalRotation) * -1f);
                             dirNorm = MathUtil.Rotate(dirNorm, totalRotation);
 
