@@ -25,6 +25,7 @@ namespace BelowTheStone
 
         void Start()
         {
+            sortingGroup = GetComponentInChildren<SortingGroup>();
         }
 
         public void setLookTowards(Vector2 point)
