@@ -229,7 +229,8 @@ namespace BelowTheStone
             }
 
             velMover.PauseMoveForce = !canMoveWhenStunned && stunned;
-            mover.PauseTracking = velMover.PauseMoveForce;
+            if (mover != null)
+                mover.PauseTracking = velMover.PauseMoveForce;
         }
 
         public void Stun(float factor = 1)
@@ -243,7 +244,7 @@ namespace BelowTheStone
         {
             stunned = true;
             velMover.PauseMoveForce = !canMoveWhenStunned && stunned;
-            if (!canMoveWhenStunned)
+            if (!canMoveWhenStunned && mover != null)
                 mover.Halt();
             velMover.TargetVelocity = Vector2.zero;
 
