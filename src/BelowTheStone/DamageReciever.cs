@@ -60,6 +60,7 @@ namespace BelowTheStone
         public float damageDuration = 0f;
         float damageTimer = 0f;
         bool targetDestroyed = false;
+        bool alreadyDead = false;
 
         public bool DamageCooldownActive => damageTimer > 0;
 
@@ -197,6 +198,7 @@ namespace BelowTheStone
 
         void SubtractHealth(int netDamage)
         {
+            alreadyDead = creatureObject && creatureObject.Health.value == 0;
             if (creatureObject && !creatureObject.Invulnerable)
             {
                 creatureObject.Health.DealDamage(netDamage);
@@ -232,7 +234,7 @@ namespace BelowTheStone
                 }
             }
 
-            if (creatureObject)
+            if (creatureObject && !alreadyDead)
             {
                 if (creatureObject.Health.value == 0)
                 {
@@ -298,7 +300,7 @@ namespace BelowTheStone
                 }
             }
 
-            if (TargetDestroyed)
+            if (TargetDestroyed && !alreadyDead)
             {
                 // remove behaviour
                 if (behaviorTree)
