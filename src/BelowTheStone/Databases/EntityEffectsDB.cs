@@ -6,7 +6,7 @@ namespace BelowTheStone.Databases
     /// <summary>
     /// Reference to all entity effects in the game
     /// </summary>
-    public class EntityEffectsDB : Database<BlockType>
+    public class EntityEffectsDB : Database<EntityEffects.EffectType>
     {
         public static SODatabase db;
         public static SOCategoryList effectDB;
