@@ -11,8 +11,10 @@ namespace BelowTheStone {
             this.effect = effect;
         }
         private void OnDisable() {
+            if (mouseOver) {
+                MasterUI.HideTooltip();
+            }
             mouseOver = false;
-            MasterUI.HideTooltip();
         }
         public void OnPointerEnter(PointerEventData eventData) {
             mouseOver = true;
