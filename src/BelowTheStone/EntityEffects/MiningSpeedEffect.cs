@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
@@ -19,7 +20,8 @@ namespace BelowTheStone.EntityEffects
 
         public class MineSpeedLogic : EffectType.Logic<MiningSpeedEffect>
         {
-            static float speedMultiplier = 1f;
+            float speedMultiplier = 1f;
+            readonly Dictionary<EffectHandler, ItemPickaxeLogic> appliedPicks = new Dictionary<EffectHandler, ItemPickaxeLogic>();
 
             public MineSpeedLogic(MiningSpeedEffect speed) : base(speed)
             {
@@ -29,6 +31,7 @@ namespace BelowTheStone.EntityEffects
             public override void OnEffectAdded(AppliedEffect effect, EffectHandler affectedObject)
             {
                 pick = affectedObject.Creature.GetComponentInChildren<ItemPickaxeLogic>();
+                appliedPicks[affectedObject] = pick;
 
                 if(pick != null) {
                     basePickStrength = pick.GetPickaxeDefaultPower();
@@ -41,6 +44,7 @@ namespace BelowTheStone.EntityEffects
             {
                 pick = affectedObject.Creature.GetComponentInChildren<ItemPickaxeLogic>();
 
+                appliedPicks.Remove(affectedObject);
                 if(pick != null) {
                     pick.SetPickaxePower(pick.GetPickaxeDefaultPower());
                 }
@@ -50,8 +54,11 @@ namespace BelowTheStone.EntityEffects
             {
                 updatePick = affectedObject.Creature.GetComponentInChildren<ItemPickaxeLogic>();
 
-                if(updatePick != null && pick != updatePick) {
+                ItemPickaxeLogic appliedPick;
+                appliedPicks.TryGetValue(affectedObject, out appliedPick);
+                if(updatePick != null && appliedPick != updatePick) {
                     pick = affectedObject.Creature.GetComponentInChildren<ItemPickaxeLogic>();
+                    appliedPicks[affectedObject] = pick;
                     basePickStrength = pick.GetPickaxeDefaultPower();
                     newPickStrength = (int)Mathf.Ceil(basePickStrength*speedMultiplier);
                     pick.SetPickaxePower(newPickStrength);
