@@ -92,6 +92,9 @@ namespace BelowTheStone {
 			// The box starts as a zero-size rect at the sprite's centre, so the centre is always
 			// inside it. If no opaque point is hit, padding alone gives an 8×8 box around the
 			// centre.
+			if (journalSprite == null) {
+				return;
+			}
 			Rect spriteSquare = new Rect(journalSprite.rect.center, Vector2.zero);
 			// Sampling is random, so the box can differ from one load to the next and can miss
 			// small opaque areas.
@@ -123,7 +126,7 @@ namespace BelowTheStone {
 
 			// The new sprite references journalSprite's texture and differs only in the rect cut
 			// from it.
-			Sprite generatedJournalIcon = Sprite.Create(journalSprite.texture, spriteSquare, spriteSquare.center.Floor());
+			Sprite generatedJournalIcon = Sprite.Create(journalSprite.texture, spriteSquare, new Vector2(0.5f, 0.5f));
 
 			_generatedJournalSpriteIcon = generatedJournalIcon;
 		}
