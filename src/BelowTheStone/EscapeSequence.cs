@@ -133,7 +133,7 @@ namespace BelowTheStone
                 for (var x = -4; x <= 4; x++)
                 {
                     //This determines whether or not the blocks actually get cleared or not
-                    if (x == y && (x == -4 || x == 4 || y == -5 || y == 3)) continue;
+                    if ((x == -4 || x == 4) && (y == -5 || y == 3)) continue;
                     
                     var offset = new BlockPosition(x, y);
                     var currPos = positionGrid + offset;
@@ -222,6 +222,8 @@ namespace BelowTheStone
 
         Vector3 GetSpawnPosition()
         {
+            if (spawnPoints.Count == 0) return escapePodArea.transform.position;
+
             Vector2 spawnPoint = spawnPoints[UnityEngine.Random.Range(0, spawnPoints.Count)];
 
             Vector2 dir = ((Vector2) escapePodArea.transform.position - spawnPoint).normalized;

@@ -68,7 +68,8 @@ namespace BelowTheStone.Tests
             Assert.InRange(zone.magnitude, 8f, 12f);
             Assert.Equal(zone, (Vector2)e.Pod.transform.position);
             Assert.True(level.GetBlockState(new BlockPosition(zone)).IsAir);
-            Assert.True(level.GetBlockState(new BlockPosition(zone) + new BlockPosition(4, 3)).IsAir);
+            Assert.True(level.GetBlockState(new BlockPosition(zone) + new BlockPosition(3, 3)).IsAir);
+            Assert.False(level.GetBlockState(new BlockPosition(zone) + new BlockPosition(4, 3)).IsAir); // the hole's corners stay
             Assert.False(level.GetBlockState(new BlockPosition(zone) + new BlockPosition(0, 6)).IsAir);
             Assert.True(level.IsTileWalkable(new BlockPosition(zone).x, new BlockPosition(zone).y));
 
