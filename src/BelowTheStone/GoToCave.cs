@@ -47,7 +47,7 @@ namespace BelowTheStone
             
             if (collider.IsTouching(leaveKingdomTrigger))
             {
-                if (player != null)
+                if (player != null && !embarking)
                 {
                     embarking = true;
                     MasterUI.OnLeaveForTheCave();
