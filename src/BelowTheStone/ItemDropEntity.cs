@@ -22,7 +22,7 @@ namespace BelowTheStone
         private GameObject collectedBy;
 
         public ItemStack ItemStack { get => item.ItemStack; }
-        public bool CanPickup { get => !(ItemStack?.Empty ?? false) && pickupTimer <= 0; }
+        public bool CanPickup { get => !(ItemStack?.Empty ?? true) && pickupTimer <= 0; }
 
         private void Awake()
         {
