@@ -173,7 +173,7 @@ namespace BelowTheStone
                 leftSide.alpha = 1;
                 rightSide.alpha = 1;
 
-                if (currentCategory.CategoryType == JournalCategory.Category.bestiary)
+                if (nextCategory.CategoryType == JournalCategory.Category.bestiary)
                 {
                     RefreshCreatures();
                 }
@@ -193,7 +193,7 @@ namespace BelowTheStone
                 leftSide.alpha = 1;
                 rightSide.alpha = 1;
 
-                if (currentCategory.CategoryType == JournalCategory.Category.bestiary)
+                if (nextCategory.CategoryType == JournalCategory.Category.bestiary)
                 {
                     RefreshCreatures();
                 }
@@ -235,7 +235,7 @@ namespace BelowTheStone
             leftSide.alpha = 1;
             rightSide.alpha = 1;
 
-            if (currentCategory.CategoryType == JournalCategory.Category.bestiary)
+            if (nextCategory.CategoryType == JournalCategory.Category.bestiary)
             {
                 RefreshCreatures();
             }
