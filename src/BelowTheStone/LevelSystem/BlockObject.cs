@@ -94,16 +94,17 @@ namespace BelowTheStone.LevelSystem {
             if(oreSparkleInstance && loadedBlockData.BlockState.NoOre)
                 Destroy(oreSparkleInstance);
 
-            if(!loadedBlockData.BlockState.NoOre && UnityEngine.Random.value <= 0.2f) {
+            if(!oreSparkleInstance && !loadedBlockData.BlockState.NoOre && UnityEngine.Random.value <= 0.2f) {
                 oreSparkleInstance = Instantiate(oreSparklePrefab, transform.position, Quaternion.identity);
             }
 
             if(specialOrePrefabInstance && specialOreType != loadedBlockData.BlockState.OreData) {
                 Destroy(specialOrePrefabInstance.gameObject);
+                specialOrePrefabInstance = null;
                 specialOreType = null;
             }
 
-            if(loadedBlockData.BlockState.OreData?.SpecialLogicPrefab is GameObject prefab && prefab) {
+            if(!specialOrePrefabInstance && loadedBlockData.BlockState.OreData?.SpecialLogicPrefab is GameObject prefab && prefab) {
                 specialOreType = loadedBlockData.BlockState.OreData;
                 GameObject instance = Instantiate(prefab, transform.position, Quaternion.identity);
                 specialOrePrefabInstance = instance.GetComponent<SpecialOreLogic>();
@@ -195,7 +196,7 @@ namespace BelowTheStone.LevelSystem {
                 // Low Alternate Selection Chance
                 else if(noise > 0f) {
                     if(UnityEngine.Random.value < 0.5f) {
-                        newSprite = fg;
+                        newSprite = floorTileType.GetAlternateFloorSprite(UnityEngine.Random.Range(0, totalAltSprites));
                     }
                 }
                 // Very Low Alternate Selection Chance
