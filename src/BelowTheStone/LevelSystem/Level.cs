@@ -126,7 +126,8 @@ namespace BelowTheStone.LevelSystem
                 Vector2 blockPos = blockPosition.BlockCenterPosition;
                 BelowTheStone.Util.ItemStackPicker itemDrop = tile.BlockState.OreData.ItemDrop;
                 
-                for (int i = 0; i < itemDrop.PickStackSize(); i++)
+                int dropCount = itemDrop.PickStackSize();
+                for (int i = 0; i < dropCount; i++)
                 {
                     GameUtil.SpawnItem(blockPos + new Vector2(Random.Range(-0.2f, 0.2f), 0.1f + Random.Range(-0.1f, 0.3f) ), itemDrop.ItemType, 1);
                 }
