@@ -1,6 +1,7 @@
 using Noise;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Unity.Mathematics;
 using UnityEngine;
@@ -32,7 +33,7 @@ namespace BelowTheStone.LevelSystem.LevelGen
 
 			Progress = 0;
 
-			uint blocksProcessed = 0;
+			int blocksProcessed = 0;
 			uint totalBlocks = (uint)(level.levelGrid.levelSizeInBlocks * level.levelGrid.levelSizeInBlocks);
 
 
@@ -62,8 +63,8 @@ namespace BelowTheStone.LevelSystem.LevelGen
 
 				level.GetTile(block).SetBiome(block_biome);
 
-				blocksProcessed++;
-				Progress = (float)blocksProcessed / (float)totalBlocks;
+				int processed = Interlocked.Increment(ref blocksProcessed);
+				Progress = (float)processed / (float)totalBlocks;
 			});
 		}
 
