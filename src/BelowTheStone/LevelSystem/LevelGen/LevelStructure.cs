@@ -118,7 +118,7 @@ namespace BelowTheStone.LevelSystem.LevelGen
                                     });
                                 }
                             }
-                            else if (col.r == 200 && col.g == 150 && col.b == 150 && torchEntity != null)
+                            else if (col.r == 200 && col.g == 150 && col.b == 150 && pillarDecor != null)
                             {
                                 // Keeps the pillar about 80% of the time.
                                 if (UnityEngine.Random.value > 0.2f)
