@@ -153,6 +153,7 @@ namespace BelowTheStone.LevelSystem.LevelGen
                     }
                 }
                 
+                randGen = new Unity.Mathematics.Random(hash(bpos3));
                 if (randGen.NextFloat() < 0.002)
                 {
                         tileData.BlockState.SetOre(weakWallModifier);
