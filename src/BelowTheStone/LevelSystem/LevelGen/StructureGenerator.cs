@@ -255,6 +255,7 @@ namespace BelowTheStone.LevelSystem.LevelGen
                         if (list == hallComponents)
                         {
                             hallCombo++;
+                            roomCombo = 0;
                             if (hallCombo > 4)
                             {
                                 hallCombo = 0;
@@ -264,6 +265,7 @@ namespace BelowTheStone.LevelSystem.LevelGen
                         else if (list == roomComponents)
                         {
                             roomCombo++;
+                            hallCombo = 0;
                             if (roomCombo > 3)
                             {
                                 roomCombo = 0;
