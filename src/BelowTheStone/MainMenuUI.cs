@@ -32,7 +32,7 @@ namespace BelowTheStone
 
         private void Update()
         {
-            if (BelowTheStoneMainLogic.UIActions.Dismiss.triggered)
+            if (BelowTheStoneMainLogic.UIActions.Dismiss.triggered && currentMenuPanel != null)
             {
                 GoBackToPreviousMenu();
             }
@@ -74,6 +74,7 @@ namespace BelowTheStone
             if(!availableMenus.ContainsKey(menuName))
             {
                 Debug.LogError($"Tried opening non-existent menu named \"{menuName}\"");
+                return;
             }
             OpenMenu(availableMenus[menuName]);
         }
@@ -125,6 +126,7 @@ namespace BelowTheStone
                 if (lastUIInputDefinition != null)
                 {
                     UIInputManager.Current.UseUIInputDefinition(lastUIInputDefinition);
+                    lastUIInputDefinition = null;
                 }
                 else
                 {
