@@ -95,6 +95,7 @@ namespace BelowTheStone.Missions
 			}
 			labelMissionName.color = colorLabelNormal;
 			labelGold.text = $"+{missionData.MissionInfo.GoldReward}";
+			labelGold.gameObject.SetActive(true);
 		}
 	}
 }
