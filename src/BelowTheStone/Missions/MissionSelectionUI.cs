@@ -70,6 +70,8 @@ namespace BelowTheStone.Missions
                 slot.stackDisplay.ShowItem(false);
             }
 
+            goldSlot.stackDisplay.ShowItem(false);
+
             if (mission != null && mission.GoldReward > 0)
             {
                 goldSlot.stackDisplay.ShowItem(true);
