@@ -337,7 +337,7 @@ namespace BelowTheStone
                     removalCandidates.Add(candidate);
                     continue;
                 }
-                float distance = (candidate.transform.position - transform.position).sqrMagnitude;
+                float distance = (candidate.transform.position - transform.position).magnitude;
 
                 if (distance > BelowTheStoneMainLogic.interactRange)
                 {
