@@ -51,8 +51,15 @@ namespace BelowTheStone
             BinaryFormatter formatter = new BinaryFormatter();
             FileStream file = File.Open(path, FileMode.Open);
             
-            PlayerProfile profile = (PlayerProfile)formatter.Deserialize(file);
-            file.Close();
+            PlayerProfile profile;
+            try
+            {
+                profile = (PlayerProfile)formatter.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
             Debug.Log("Profile loaded!");
             return profile;
         }
@@ -62,7 +69,11 @@ namespace BelowTheStone
             if (active == null)
                 return;
 
-            SaveProfile(ProfileIndex(active), false);
+            int index = ProfileIndex(active);
+            if (index < 0)
+                return;
+
+            SaveProfile(index, false);
         }
 
         static int ProfileIndex(PlayerProfile profile) 
@@ -95,10 +106,16 @@ namespace BelowTheStone
             BinaryFormatter formatter = new BinaryFormatter();
             FileStream file = File.Create(path);
 
-            formatter.Serialize(file, profile);
+            try
+            {
+                formatter.Serialize(file, profile);
 
-            Debug.Log("Profile saved!");
-            file.Close();
+                Debug.Log("Profile saved!");
+            }
+            finally
+            {
+                file.Close();
+            }
         }
 
         public static void CreateEmptyProfile(int index)
