@@ -256,6 +256,7 @@ namespace BelowTheStone
 
             if (type == ProjectileType.arch)
             {
+                lifetimeLeft = lifetime;
                 if (extraDistance != 0)
                 {
                     this.targetPosition += (direction * extraDistance);
@@ -342,6 +343,10 @@ namespace BelowTheStone
             {
                 if((!damageRecieversHit.Contains(dr)) && dr.GetComponent<StaticCaveEntity>() == null)
                 {
+                    if (totalObjectsHit >= damageRecieversHit.Length)
+                    {
+                        System.Array.Resize(ref damageRecieversHit, damageRecieversHit.Length * 2);
+                    }
                     damageRecieversHit[totalObjectsHit] = dr;
                     totalObjectsHit++;
 
@@ -405,7 +410,7 @@ namespace BelowTheStone
             if (damageRecieversHit.Contains(dmg))
                 return;
 
-            var direction = GetComponent<Rigidbody2D>().velocity;
+            var direction = this.direction;
 
             if (effectToApply != null)
             {
