@@ -62,6 +62,8 @@ namespace BelowTheStone
         {
             missionData = mission;
             
+            crossoutTimer = 0;
+            checkMark.gameObject.SetActive(false);
             crossoutImage.fillAmount = 0;
             icon.sprite = mission.MissionInfo.GetMissionIcon();
             
