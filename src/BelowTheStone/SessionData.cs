@@ -61,6 +61,8 @@ namespace BelowTheStone
 			eventsData = new SaveData.GameEventsData();
 
 			bankGold = 0;
+			caveLayerReached = 0;
+			TotalDeaths = 0;
 
 			for( int i = 1; i < bankSlotsUnlocked.Length; i++ )
 				bankSlotsUnlocked[i] = false;
@@ -121,7 +123,10 @@ namespace BelowTheStone
 
 			//in case the player is loading from a old save file, this will make sure that the player gets a fresh set of equipment
 			if ( !eventsData.tutorialFinished )
+			{
+				PlayerInventory.MainInventory.Clear();
 				SetPlayerEquipment( Game.GameDefines.freshGameEquipment );
+			}
 
 			if ( bankInventory != null )
 			{

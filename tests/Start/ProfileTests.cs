@@ -135,6 +135,15 @@ namespace BelowTheStone.Tests
             Assert.Equal(20, loaded.bankInventory.slots[4].count);
             Assert.Equal("300", Label(Menu.Slots[2], "labelGold"));
             Assert.Equal("Cave Layer 1", Label(Menu.Slots[2], "labelProgress"));
+
+            // A profile still in the tutorial loads with its fresh set of equipment once.
+            Menu.Options.Show_Profiles();
+            EngineHost.Step(30);
+            HostInput.PointerClick(Menu.Slots[0].gameObject);
+            Yes();
+            Inventory bag = Game.SessionData.PlayerInventory.MainInventory;
+            Assert.Equal(3, bag.GetStack(0).StackSize);
+            Assert.True(bag.GetSlot(1).IsEmpty);
         }
 
         [Fact]
