@@ -59,6 +59,8 @@ namespace BelowTheStone
             outputItemDisplay.ShowItem(slotOccupied);
 
             itemNameText.text = string.Empty;
+            costText.text = string.Empty;
+            totalStockText.text = string.Empty;
             if (slotOccupied) {
                 itemNameText.text = (currentItem.itemType.DisplayName) ?? "[invalid recipe output]";
                 costText.text = currentItem.goldPrice.ToString();
