@@ -26,6 +26,9 @@ namespace BelowTheStone
 
         public void OnEnable()
         {
+            if (toggleable && selectedTab == defaultButton)
+                selectedTab = null;
+
             OnTabSelected(defaultButton);
 
             selectedTab = defaultButton;
