@@ -45,6 +45,10 @@ namespace BelowTheStone
                 {
                     Destroy(this.gameObject);
                 }
+                else
+                {
+                    enabled = false;
+                }
             }
         }
     }
