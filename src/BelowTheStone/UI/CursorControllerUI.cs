@@ -33,6 +33,11 @@ namespace BelowTheStone.UI
 
         private RectTransform canvasRectTransform;
 
+        private void OnEnable()
+        {
+            instance = this;
+        }
+
         private void OnDisable()
         {
             instance = null;
