@@ -46,7 +46,7 @@ namespace BelowTheStone.UI
             // Update during the layout pass
             if (Event.current.type == EventType.Layout)
             {
-                if (Application.isPlaying)
+                if (Application.isPlaying && FoundPlayer && invController && invController.PlayerInventory != null)
                 {
                     SelectedSlotIndex = invController.PlayerInventory.HotbarSelection;
                 }
