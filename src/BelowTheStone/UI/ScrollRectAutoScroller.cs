@@ -38,11 +38,11 @@ public class ScrollRectAutoScroller : MonoBehaviour, IPointerEnterHandler, IPoin
         if (selectedIndex > -1) {
             if (quickScroll) {
                 scrollRect.normalizedPosition =
-                    new Vector2(0, 1f - selectedIndex / (float) (itemCount - 1));
+                    new Vector2(0, 1f - selectedIndex / (float) Mathf.Max(1, itemCount - 1));
                 nextScrollPosition = scrollRect.normalizedPosition;
             }
             else {
-                nextScrollPosition = new Vector2(0, 1 - selectedIndex / (float) (itemCount - 1));
+                nextScrollPosition = new Vector2(0, 1 - selectedIndex / (float) Mathf.Max(1, itemCount - 1));
             }
         }
     }
