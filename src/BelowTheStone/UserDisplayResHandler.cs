@@ -25,6 +25,7 @@ namespace BelowTheStone
         }
         public void SetResolutionDropDown()
         {
+            resolutions = resolutions.GroupBy(r => r.width.ToString() + "x" + r.height.ToString()).Select(g => g.Last()).ToArray();
             foreach (Resolution element in resolutions)
             {
                 resolutionStringList.Add(element.width.ToString() + "x" + element.height.ToString());
