@@ -226,25 +226,25 @@ namespace BelowTheStone
             {
                 int count = s_setsAnim.Count;
 
+                s_buffer.Clear();
+                s_buffer.SetProjectionMatrix(s_matrix);
+                s_buffer.SetRenderTarget(s_rentex);
+                s_buffer.ClearRenderTarget(false, true, s_clearColor);
+
                 for (int i = 0; i < count; i++)
                 {
                     var set = s_setsAnim[i];
 
                     if (set.m_count > 0)
                     {
-                        s_buffer.Clear();
-                        s_buffer.SetProjectionMatrix(s_matrix);
-                        s_buffer.SetRenderTarget(s_rentex);
-                        s_buffer.ClearRenderTarget(false, true, s_clearColor);
-
                         set.m_mpb.Clear();
                         set.m_mpb.SetVectorArray(s_waterInstData1_ID, set.m_instData);
 
                         s_buffer.DrawMeshInstanced(s_mesh, 0, set.m_material, -1, set.m_instMatrix, set.m_count, set.m_mpb);
-
-                        Graphics.ExecuteCommandBuffer(s_buffer);
                     }
                 }
+
+                Graphics.ExecuteCommandBuffer(s_buffer);
             }
         }
 
@@ -252,6 +252,10 @@ namespace BelowTheStone
         {
             s_camera = Camera.main;
             s_materialBlit = m_materialBlit;
+            if (s_buffer != null)
+            {
+                s_buffer.Release();
+            }
             s_buffer = new CommandBuffer();
 
             s_mesh = QuadMesh();
@@ -268,6 +272,11 @@ namespace BelowTheStone
             }
             s_width = s_camera.pixelWidth / s_screenDivide;
             s_height = s_camera.pixelHeight / s_screenDivide;
+            if (s_rentex != null)
+            {
+                s_rentex.Release();
+                Destroy(s_rentex);
+            }
             s_rentex = new RenderTexture(s_width, s_height, 0, RenderTextureFormat.ARGB32);
 
             s_rentex.filterMode = FilterMode.Point;

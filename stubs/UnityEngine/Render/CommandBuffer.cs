@@ -27,6 +27,10 @@ namespace UnityEngine.Rendering
         {
         }
 
+        public void Release()
+        {
+        }
+
         public void Dispose()
         {
         }

@@ -18,6 +18,10 @@ namespace UnityEngine
         }
 
         public bool Create() => true;
+
+        public void Release()
+        {
+        }
     }
 
     public enum FilterMode
