@@ -68,6 +68,7 @@ namespace BelowTheStone
             if (darkenBackground) MasterUI.Instance?.BackgroundUI.gameObject.SetActive(true);
             
             gameObject.SetActive(true);
+            if (dimmedBackground) dimmedBackground.gameObject.SetActive(true);
             state = State.GoingIn;
 
             if (animator && !string.IsNullOrEmpty(animationShow))
