@@ -70,6 +70,8 @@ public class BreakableObject : MonoBehaviour
 
     public void OnBroken()
     {
+        bool spawnedCreature = false;
+
         // Creature-Spawn
         if (Random.value < creatureSpawnChance)
         {
@@ -95,17 +97,17 @@ public class BreakableObject : MonoBehaviour
                         Quaternion.identity);
                 }
 
-                return;
+                spawnedCreature = true;
             }
         }
 
         // No spawn -> drop loot
-        if (IsNewLootTableAvailable)
+        if (!spawnedCreature && IsNewLootTableAvailable)
         {
             ItemStackPicker picked = newLootTable.PickItem(Random.value).item;
             GameUtil.DropLoot(transform.position, picked.ItemType, picked.PickStackSize());
         }
-        else
+        else if (!spawnedCreature)
         {
             GameUtil.DropLoot(loot, transform.position);
         }
