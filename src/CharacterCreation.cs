@@ -38,6 +38,7 @@ public class CharacterCreation : MonoBehaviour
     private int bodyIndex;
     private int colorIndex;
     bool initialized;
+    bool muteChangeSound;
     UnityEngine.Events.UnityAction onCreatedCallback;
 
     private void Start()
@@ -109,6 +110,7 @@ public class CharacterCreation : MonoBehaviour
 
     public void RandomizeAll(bool useSound = true)
     {
+        muteChangeSound = !useSound;
         selectorHair.SetValue(Random.Range(0, library.hair.Count));
         selectorBeard.SetValue(Random.Range(0, library.beard.Count));
         selectorBody.SetValue(Random.Range(0, library.body.Count));
@@ -116,6 +118,7 @@ public class CharacterCreation : MonoBehaviour
         OnChange_Hair();
         OnChange_Beard();
         OnChange_Body();
+        muteChangeSound = false;
         int color = Random.Range(0, colors.Count);
         OnColorSelected(colors[color], color, false);
 
@@ -135,7 +138,7 @@ public class CharacterCreation : MonoBehaviour
         }
 
         TransformAnimator.PlayBlinkAnimation(characterAnchor, 7, 0.1f);
-        SoundPlayer.PlaySound(soundChangePart, SoundPlayer.ChannelType.ui);
+        if (!muteChangeSound) SoundPlayer.PlaySound(soundChangePart, SoundPlayer.ChannelType.ui);
     }
 
     public void OnChange_Beard()
@@ -151,7 +154,7 @@ public class CharacterCreation : MonoBehaviour
         }
 
         TransformAnimator.PlayBlinkAnimation(characterAnchor, 7, 0.1f);
-        SoundPlayer.PlaySound(soundChangePart, SoundPlayer.ChannelType.ui);
+        if (!muteChangeSound) SoundPlayer.PlaySound(soundChangePart, SoundPlayer.ChannelType.ui);
     }
 
     public void OnChange_Body()
@@ -167,7 +170,7 @@ public class CharacterCreation : MonoBehaviour
         }
 
         TransformAnimator.PlayBlinkAnimation(characterAnchor, 7, 0.1f);
-        SoundPlayer.PlaySound(soundChangePart, SoundPlayer.ChannelType.ui);
+        if (!muteChangeSound) SoundPlayer.PlaySound(soundChangePart, SoundPlayer.ChannelType.ui);
     }
 
     public void SetRandomName()
