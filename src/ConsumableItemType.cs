@@ -1,7 +1,7 @@
 /*
  * Builds the stats text in OnValidate, from the effect name and default duration when an effect is
- * set, or from the heal amount otherwise. Stats returns that cached string, which is empty until
- * OnValidate runs.
+ * set, or from the heal amount otherwise. Stats returns that cached string, building it first if
+ * OnValidate has not run.
  */
 using BelowTheStone.EntityEffects;
 using UnityEngine;
@@ -23,6 +23,11 @@ public class ConsumableItemType : ItemType
 
     public override string Stats
     {
-        get { return stats; }
+        get
+        {
+            if (string.IsNullOrEmpty(stats))
+                OnValidate();
+            return stats;
+        }
     }
 }
