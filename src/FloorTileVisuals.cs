@@ -62,10 +62,10 @@ public class FloorTileVisuals : MonoBehaviour {
 
     public void UpdateFloorVisuals() {
         if (floorEdgeSprite) {
-            floorEdgeSprite = isSolid ? edgeTileSprites[9] : floorEdgeSprite;
-            Vector4 edgeSpriteCoordinate = ProduceSpriteCoordinate(floorEdgeSprite);
+            Sprite edgeSprite = isSolid ? edgeTileSprites[9] : floorEdgeSprite;
+            Vector4 edgeSpriteCoordinate = ProduceSpriteCoordinate(edgeSprite);
             matProp.SetVector(spriteCoordID, edgeSpriteCoordinate);
-            matProp.SetTexture(floorEdgeTextureID, floorEdgeSprite.texture);
+            matProp.SetTexture(floorEdgeTextureID, edgeSprite.texture);
         }
 
         UpdateFloorSprite();
