@@ -59,6 +59,7 @@ public class HealthBarUI : MonoBehaviour
 		Setup(maxHealth);
 
 		lastHealth = health.value;
+		UpdateBar();
 
 		window.SetShown();
 
