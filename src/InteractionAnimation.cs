@@ -52,7 +52,7 @@ public class InteractionAnimation : MonoBehaviour,
 		}
 
 		if (selected && frame < frames.Length - 1) {
-			if (frame == 0)
+			if (frame == 0 && timer == 0.0f)
 				SoundPlayer.PlaySound(hoverSound, SoundPlayer.ChannelType.ui);
 			// With fps 5, the timer reaches 1 after 0.2 s and the animation moves one frame.
 			// Resetting the timer to 0 drops any overshoot, so each step takes at least 1/fps
