@@ -66,7 +66,7 @@ public class ItemDropRenderScript : MonoBehaviour
 
     public void UpdateItemVisuals(ItemStack item)
     {
-        name = "Item Drop (" + item.ItemType.name + ")";
+        name = "Item Drop (" + (item.ItemType != null ? item.ItemType.name : "") + ")";
 
         ItemType type = item.ItemType;
 
