@@ -72,11 +72,12 @@ public class KingdomUIManager : MonoBehaviour
             uiOpen = false;
         }
 
-        if (uiOpen)
+        if (currentUI)
         {
             uiOpen = false;
             backdrop.SetActive(false);
             currentUI.SetActive(false);
+            currentUI = null;
             Game.IsInUIMenu = false;
         }
 
