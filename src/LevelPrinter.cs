@@ -89,7 +89,8 @@ public class LevelPrinter
 	{
 		Color result = Color.black;
 
-		for (int i = 0, successPixels = 0, iterations = tex.width * tex.height; successPixels < 8 && i < iterations; i++)
+		int successPixels = 0;
+		for (int i = 0, iterations = tex.width * tex.height; successPixels < 8 && i < iterations; i++)
 		{
 			int x = Random.Range(0, tex.width);
 			int y = Random.Range(0, tex.height);
@@ -104,7 +105,8 @@ public class LevelPrinter
 		}
 
 
-		result /= 8;
+		if (successPixels > 0)
+			result /= successPixels;
 		result.a = 1.0f;
 
 		return result;
