@@ -63,7 +63,7 @@ public class LoadingScreen : MonoBehaviour
 
                 for (int i = 0; i < 20; i++)
                 {
-                    if (i <= barFillCount)
+                    if (i < barFillCount)
                         sb.Append('█');
                     else
                         sb.Append('_');
@@ -79,6 +79,7 @@ public class LoadingScreen : MonoBehaviour
         if (loadComplete && loadingThread != null)
         {
             labelLoading.text = "Strike the earth!";
+            loadingThread = null;
             StartCoroutine(LoadNextScene());
         }
     }
@@ -97,7 +98,11 @@ public class LoadingScreen : MonoBehaviour
     private void LateUpdate()
     {
         if (instance.OnLoadingShown != null)
-            instance.OnLoadingShown();
+        {
+            UnityAction callback = instance.OnLoadingShown;
+            instance.OnLoadingShown = null;
+            callback();
+        }
     }
 
     private void OnDisable()
