@@ -67,13 +67,15 @@ public class MainMenu : MonoBehaviour {
 
         if (ReadMenuMessage)
         {
+            ReadMenuMessage = false;
             StartGame();
         }
 
     }
 
     void OnDestroy() {
-        Keyboard.current.onTextInput -= Current_onTextInput;
+        if (Keyboard.current != null)
+            Keyboard.current.onTextInput -= Current_onTextInput;
     }
 
     public void StartGame() {
