@@ -106,6 +106,11 @@ public class MainMenuOptions : MonoBehaviour {
 
     private void ShowGroup(MenuGroupOption option) {
 
+        if(option == next) {
+
+            return;
+        }
+
         previous = next;
         next = option;
 
