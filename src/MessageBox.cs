@@ -135,10 +135,17 @@ public class MessageBox : Window
                     instance.buttonYes.onClick.Invoke();
                 }
             }
-            // Cancel invokes the No button's listeners whatever the message type.
+            // Cancel invokes the No button's listeners for a confirmation and the Ok button's for a notification.
             if (BelowTheStoneMainLogic.UIActions.Cancel.WasPerformedThisFrame())
             {
-                instance.buttonNo.onClick.Invoke();
+                if (type == MessageType.confirmation)
+                {
+                    instance.buttonNo.onClick.Invoke();
+                }
+                else if (type == MessageType.notification)
+                {
+                    instance.buttonOk.onClick.Invoke();
+                }
             }
         }
     }
