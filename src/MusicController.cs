@@ -37,6 +37,9 @@ public class MusicController : MonoBehaviour
 
     private bool battleSong = false;
 
+    private Coroutine fadeRoutine;
+    private float fadeVolume;
+
     private void Awake()
     {
         // Seeded from the current Unix time in seconds. This generator sets the delays, while song
@@ -171,7 +174,7 @@ public class MusicController : MonoBehaviour
             return;
         }
 
-        StartCoroutine(FadeToNewSong(newSong, 3.0f, 2.0f));
+        StartFade(newSong);
     }
 
     private void PickNewSong(System.Collections.Generic.List<AudioClip> songList)
@@ -185,7 +188,7 @@ public class MusicController : MonoBehaviour
             song = (song + 1) % songList.Count;
         }
 
-        StartCoroutine(FadeToNewSong(songList[song], 3.0f, 2.0f));
+        StartFade(songList[song]);
     }
 
     private void ResetSong()
@@ -199,9 +202,23 @@ public class MusicController : MonoBehaviour
         audioSource.Stop();
     }
 
+    private void StartFade(AudioClip song)
+    {
+        if (fadeRoutine != null)
+        {
+            StopCoroutine(fadeRoutine);
+        }
+        else
+        {
+            fadeVolume = audioSource.volume;
+        }
+
+        fadeRoutine = StartCoroutine(FadeToNewSong(song, 3.0f, 2.0f));
+    }
+
     IEnumerator FadeToNewSong(AudioClip song, float fadeOutTime, float fadeInTime)
     {
-        var startVolume = audioSource.volume;
+        var startVolume = fadeVolume;
         if (audioSource.isPlaying)
         {
             // Fade-out speed is a share of the start volume, so from 0.5 with fadeOutTime 3 it
@@ -226,5 +243,6 @@ public class MusicController : MonoBehaviour
         }
 
         audioSource.volume = startVolume;
+        fadeRoutine = null;
     }
 }
