@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 
@@ -23,7 +24,7 @@ public class NewsletterSignup : MonoBehaviour
 		{
 			string escapedEmail = (email ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"");
 			string requestJson = "{\"email_address\": \"" + escapedEmail + "\", \"status\": \"subscribed\"}";
-			CallMailchimpApi("", "lists//members", requestJson, "");
+			Task.Run(() => CallMailchimpApi("", "lists//members", requestJson, ""));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
