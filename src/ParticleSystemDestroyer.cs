@@ -17,8 +17,7 @@ public class ParticleSystemDestroyer : MonoBehaviour
         {
             if (!ps)
             {
-                allPartSysStopped = true;
-                break;
+                continue;
             }
             allPartSysStopped &= ps.isStopped;
         }
