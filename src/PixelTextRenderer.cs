@@ -13,6 +13,8 @@ public class PixelTextRenderer : MonoBehaviour
 
     private MeshFilter meshFilter;
     private MeshRenderer meshRend;
+    private Material customMaterial;
+    private Mesh generatedMesh;
     void Awake()
     {
         meshFilter = GetComponent<MeshFilter>();
@@ -32,7 +34,12 @@ public class PixelTextRenderer : MonoBehaviour
         }
 
         //set texture
+        if (customMaterial != null)
+        {
+            DestroyImmediate(customMaterial);
+        }
         Material mat = new Material(material);
+        customMaterial = mat;
         mat.mainTexture = fontTexture;
         mat.name = "custom material";
         meshRend.material = mat;
@@ -70,7 +77,15 @@ public class PixelTextRenderer : MonoBehaviour
             triangles[(i * 6) + 5] = (i * 4) + 3;
         }
 
-        Mesh mesh = new Mesh();
+        if (generatedMesh == null)
+        {
+            generatedMesh = new Mesh();
+        }
+        else
+        {
+            generatedMesh.Clear();
+        }
+        Mesh mesh = generatedMesh;
         mesh.vertices = vertices;
         mesh.uv = uvs;
         mesh.triangles = triangles;

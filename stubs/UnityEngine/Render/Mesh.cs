@@ -6,5 +6,12 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; }
         public int[] triangles { get; set; }
         public Vector2[] uv { get; set; }
+
+        public void Clear()
+        {
+            vertices = null;
+            triangles = null;
+            uv = null;
+        }
     }
 }
