@@ -53,9 +53,8 @@ public class PlayTransformAnimation : Action
                 break;
 
             case TransformAnimator.AnimationType.rotate:
-                // The start angle comes from the Z rotation of the agent's own transform, not from
-                // the target's transform.
-                TransformAnimator.PlayRotateAnimation(this.target.Value, speed, this.transform.localEulerAngles.z, value);
+                // The start angle comes from the Z rotation of the target's transform.
+                TransformAnimator.PlayRotateAnimation(this.target.Value, speed, target.Value.transform.localEulerAngles.z, value);
                 break;
         }
 
