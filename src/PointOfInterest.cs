@@ -69,7 +69,7 @@ public class PointOfInterest : MonoBehaviour
 		}
 		else if (distance < visibilityRange.max)
 		{
-			alpha = 1f - distance / (visibilityRange.max - visibilityRange.min);
+			alpha = 1f - (distance - visibilityRange.min) / (visibilityRange.max - visibilityRange.min);
 		}
 		Color color = spriteRenderer.color;
 		color.a = alpha;
