@@ -26,7 +26,7 @@ public class ShapeShower : MonoBehaviour
 
             for (int posIndex = 0; posIndex < positions.Length; ++posIndex)
             {
-                Gizmos.DrawLine(positions[posIndex], positions[(posIndex + 1) % positions.Length]);
+                Gizmos.DrawLine(transform.TransformPoint(positions[posIndex] + shape.offset), transform.TransformPoint(positions[(posIndex + 1) % positions.Length] + shape.offset));
             }
         }
 

@@ -83,7 +83,7 @@ namespace UnityEngine
 
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
-        internal Vector3 TransformPoint(Vector3 p)
+        public Vector3 TransformPoint(Vector3 p)
         {
             for (Transform t = this; t != null; t = t.parentField)
             {
