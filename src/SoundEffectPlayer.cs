@@ -72,7 +72,7 @@ public class SoundEffectPlayer : MonoBehaviour {
         {
             if (source.isPlaying)
             {
-                float soundFinishTime = (source.clip.length / source.pitch) - source.time;
+                float soundFinishTime = (source.clip.length - source.time) / source.pitch;
                 lastSoundEndTime = Mathf.Max(lastSoundEndTime, soundFinishTime);
             }
         }
