@@ -37,10 +37,12 @@ public class TestFileSave : MonoBehaviour
         string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop) + "/asdasdasd.txt";
         MonoBehaviour.print(path);
 
-        FileStream serializer = new FileStream(path, FileMode.Open);
-        BinaryReader reader = new BinaryReader(serializer);
-        map.ReadFromStream(reader);
-        serializer.Close();
+        using (FileStream serializer = new FileStream(path, FileMode.Open))
+        {
+            BinaryReader reader = new BinaryReader(serializer);
+            map.ReadFromStream(reader);
+            serializer.Close();
+        }
 
         foreach (var keypair in map)
         {
