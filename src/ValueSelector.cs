@@ -107,8 +107,8 @@ public class ValueSelector : MonoBehaviour, IUIInputNavigable
         value = Mathf.Clamp(newValue, 0, maxValue);
 
 
-        // Compares against the requested value after wrapping, not the clamped result.
-        if (oldValue != newValue)
+        // Compares against the stored value after wrapping and clamping.
+        if (oldValue != value)
         {
             OnValueChanged.Invoke();
         }
