@@ -79,7 +79,8 @@ public class WeightedLoot : ICopyable<WeightedLoot>
     {
         return new WeightedLoot()
         {
-            groups = BtsUtil.ArrayCopy(groups)
+            groups = BtsUtil.ArrayCopy(groups),
+            allowEmptyLoot = allowEmptyLoot
         };
     }
 }
