@@ -17,7 +17,7 @@ public static class WindowsConsole
     private static extern bool SetConsoleTitle(string title);
 
     [DllImport("kernel32.dll", EntryPoint = "WriteConsole")]
-    private static extern bool WriteConsole(IntPtr hOutput, string buffer, int charsToWrite);
+    private static extern bool WriteConsole(IntPtr hOutput, string buffer, int charsToWrite, out int charsWritten, IntPtr reserved);
 
     [DllImport("kernel32.dll", EntryPoint = "GetStdHandle")]
     private static extern IntPtr GetStdHandle(int handleType);
@@ -37,7 +37,8 @@ public static class WindowsConsole
                 AllocConsole();
                 Debug.LogError("console");
                 outHandle = GetStdHandle(-11);
-                WriteConsole(outHandle, "hello", 5);
+                int charsWritten;
+                WriteConsole(outHandle, "hello", 5, out charsWritten, IntPtr.Zero);
                 
             });
             thread.Start();
