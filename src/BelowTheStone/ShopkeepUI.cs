@@ -692,7 +692,7 @@ namespace BelowTheStone
 
                     // Down route will either route down a single inventory row, or will route back to hotbar on bottom
                     // column.
-                    if (i < inventory.childCount - 1 - colCount)
+                    if (i < inventory.childCount - colCount)
                         navigableInputs.Add(new UIInputNavigation(UIInputNavigation.Direction.down, inventory.GetChild(i + colCount).GetComponent<InventoryUISlotInteraction>()));
                     else
                         navigableInputs.Add(new UIInputNavigation(UIInputNavigation.Direction.down, invHeadSlot));
