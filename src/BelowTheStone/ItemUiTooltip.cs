@@ -14,8 +14,10 @@ namespace BelowTheStone {
             
         }
         private void OnDisable() {
+            if (mouseOver) {
+                MasterUI.HideTooltip();
+            }
             mouseOver = false;
-            MasterUI.HideTooltip();
         }
         public void OnPointerEnter(PointerEventData eventData) {
             mouseOver = true;

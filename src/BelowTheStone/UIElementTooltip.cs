@@ -13,8 +13,11 @@ namespace BelowTheStone
 
         private void OnDisable()
         {
+            if (mouseOver)
+            {
+                MasterUI.HideTooltip();
+            }
             mouseOver = false;
-            MasterUI.HideTooltip();
         }
 
         public void OnPointerEnter(PointerEventData eventData)
