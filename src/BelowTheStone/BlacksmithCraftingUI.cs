@@ -260,7 +260,7 @@ namespace BelowTheStone
                 Inventory inventory = Game.SessionData.PlayerInventory.MainInventory;
                 Inventory bankInventory = Game.SessionData.bankInventory;
                 
-                if (!InventoryUtil.CanFitRecipeItemsIntoInventory(inventory, selectedRecipe.RecipeOutput.ItemStack, craftAmount))
+                if (!InventoryUtil.CannotFitRecipeItemsIntoInventory(inventory, selectedRecipe.RecipeOutput.ItemStack, craftAmount))
                 {
                     if (InventoryUtil.RemoveRecipeIngredients(inventory, bankInventory, selectedRecipe, craftAmount))
                     {

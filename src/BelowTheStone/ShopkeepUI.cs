@@ -487,7 +487,7 @@ namespace BelowTheStone
             if (selectedItem == null) return;
 
             // Check if we are able to fit the item(s) in our inventory before purchase
-            if (!InventoryUtil.CanFitRecipeItemsIntoInventory(
+            if (!InventoryUtil.CannotFitRecipeItemsIntoInventory(
                     Game.SessionData.PlayerInventory.MainInventory,
                     new ItemStack(selectedItem, 1),
                     specifiedItemAmount))

@@ -91,10 +91,10 @@ namespace BelowTheStone.InventorySystem
 
 
         /// <summary>
-        /// Checks if there is enough space in this inventory to fit this itemstack
-        /// This function doesn't actually put the item stack in the inventory, it just indicates if the recipe can fit in the inventory totally
+        /// Checks if there is not enough space in this inventory to fit this itemstack
+        /// This function doesn't actually put the item stack in the inventory, it just indicates if the recipe cannot fit in the inventory totally
         /// </summary>
-        public static bool CanFitRecipeItemsIntoInventory(this Inventory inventory, ItemStack itemStack, int stackSizeMultiplier)
+        public static bool CannotFitRecipeItemsIntoInventory(this Inventory inventory, ItemStack itemStack, int stackSizeMultiplier)
         {
             foreach (var slot in inventory.Items)
             {
