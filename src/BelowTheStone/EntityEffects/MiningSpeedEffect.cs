@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
@@ -21,7 +20,7 @@ namespace BelowTheStone.EntityEffects
         public class MineSpeedLogic : EffectType.Logic<MiningSpeedEffect>
         {
             float speedMultiplier = 1f;
-            readonly Dictionary<EffectHandler, ItemPickaxeLogic> appliedPicks = new Dictionary<EffectHandler, ItemPickaxeLogic>();
+            ItemPickaxeLogic appliedPick;
 
             public MineSpeedLogic(MiningSpeedEffect speed) : base(speed)
             {
@@ -31,7 +30,7 @@ namespace BelowTheStone.EntityEffects
             public override void OnEffectAdded(AppliedEffect effect, EffectHandler affectedObject)
             {
                 pick = affectedObject.Creature.GetComponentInChildren<ItemPickaxeLogic>();
-                appliedPicks[affectedObject] = pick;
+                appliedPick = pick;
 
                 if(pick != null) {
                     basePickStrength = pick.GetPickaxeDefaultPower();
@@ -44,7 +43,7 @@ namespace BelowTheStone.EntityEffects
             {
                 pick = affectedObject.Creature.GetComponentInChildren<ItemPickaxeLogic>();
 
-                appliedPicks.Remove(affectedObject);
+                appliedPick = null;
                 if(pick != null) {
                     pick.SetPickaxePower(pick.GetPickaxeDefaultPower());
                 }
@@ -54,11 +53,9 @@ namespace BelowTheStone.EntityEffects
             {
                 updatePick = affectedObject.Creature.GetComponentInChildren<ItemPickaxeLogic>();
 
-                ItemPickaxeLogic appliedPick;
-                appliedPicks.TryGetValue(affectedObject, out appliedPick);
                 if(updatePick != null && appliedPick != updatePick) {
                     pick = affectedObject.Creature.GetComponentInChildren<ItemPickaxeLogic>();
-                    appliedPicks[affectedObject] = pick;
+                    appliedPick = pick;
                     basePickStrength = pick.GetPickaxeDefaultPower();
                     newPickStrength = (int)Mathf.Ceil(basePickStrength*speedMultiplier);
                     pick.SetPickaxePower(newPickStrength);
