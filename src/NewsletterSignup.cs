@@ -20,15 +20,15 @@ public class NewsletterSignup : MonoBehaviour
 		private const string listId = "";
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static void AddSubscriber(string email)
+		public static Task<bool> AddSubscriber(string email)
 		{
 			string escapedEmail = (email ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"");
 			string requestJson = "{\"email_address\": \"" + escapedEmail + "\", \"status\": \"subscribed\"}";
-			Task.Run(() => CallMailchimpApi("", "lists//members", requestJson, ""));
+			return Task.Run(() => CallMailchimpApi("", "lists//members", requestJson, ""));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static void CallMailchimpApi(string dataCenter, string method, string requestJson, string key)
+		private static bool CallMailchimpApi(string dataCenter, string method, string requestJson, string key)
 		{
 			string requestUriString = (Environment.GetEnvironmentVariable("BELOWTHESTONE_MAILING_SERVICE") ?? "https://" + dataCenter + ".api.mailchimp.com/3.0/") + method;
 			byte[] bytes = Encoding.UTF8.GetBytes(requestJson);
@@ -44,6 +44,7 @@ public class NewsletterSignup : MonoBehaviour
 				requestStream.Close();
 				webRequest.GetResponse().Close();
 				Console.WriteLine("SENT!");
+				return true;
 			}
 			catch (WebException ex)
 			{
@@ -55,6 +56,7 @@ public class NewsletterSignup : MonoBehaviour
 					{
 					}
 				}
+				return false;
 			}
 		}
 
@@ -115,11 +117,8 @@ public class NewsletterSignup : MonoBehaviour
 		}
 		else if (ValidateInput())
 		{
-			AddEmail(input.text);
+			StartCoroutine(ShowSignupResult(AddEmail(input.text)));
 			emailRetries--;
-			ShowMessage("Thank you for signing up, we'll keep you updated.", MessageType.success);
-			SoundPlayer.PlaySound(soundSuccess, SoundPlayer.ChannelType.ui, 1f, 1f);
-			TransformAnimator.PlayBlinkAnimation(labelInfo.transform, 6f, 0.2f);
 		}
 		else
 		{
@@ -128,9 +127,29 @@ public class NewsletterSignup : MonoBehaviour
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void AddEmail(string emailAddress)
+	private Task<bool> AddEmail(string emailAddress)
 	{
-		MailChimp.AddSubscriber(emailAddress);
+		return MailChimp.AddSubscriber(emailAddress);
+	}
+
+	// The post runs off the game's thread: thank the player only once the service has stored the address.
+	private IEnumerator ShowSignupResult(Task<bool> post)
+	{
+		while (!post.IsCompleted)
+		{
+			yield return null;
+		}
+		if (post.Status == TaskStatus.RanToCompletion && post.Result)
+		{
+			ShowMessage("Thank you for signing up, we'll keep you updated.", MessageType.success);
+			SoundPlayer.PlaySound(soundSuccess, SoundPlayer.ChannelType.ui, 1f, 1f);
+			TransformAnimator.PlayBlinkAnimation(labelInfo.transform, 6f, 0.2f);
+		}
+		else
+		{
+			ShowMessage("Signing up failed, please try again later.", MessageType.error);
+			SoundPlayer.PlaySound(soundError, SoundPlayer.ChannelType.ui, 1f, 1f);
+		}
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,4 +1,7 @@
 using UnityEngine;
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 
@@ -49,6 +52,7 @@ namespace BelowTheStone
         public static PlayerProfile LoadProfile(string path)
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new ProfileBinder();
             FileStream file = File.Open(path, FileMode.Open);
             
             PlayerProfile profile;
@@ -124,6 +128,19 @@ namespace BelowTheStone
             profiles[index].SetCharacterName("Dwarf");
 
             SaveProfile(index, empty: true);
+        }
+
+        // A profile file may only name the profile's own records and the lists that hold them.
+        class ProfileBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                Type record = type != null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : type;
+                if (record != null && (record == typeof(PlayerProfile) || record.DeclaringType == typeof(SaveData)))
+                    return type;
+                throw new SerializationException("A profile cannot hold " + typeName);
+            }
         }
 
         public static void DeleteProfile(int index)

@@ -66,6 +66,10 @@ namespace BelowTheStone.Tests
             Run(rat, leap);
             Assert.Equal(0, StepUntilHurt(player, 40));
             Assert.Equal(new Vector3(2.5f, -2.5f), rat.transform.position);
+            var height = rat.GetComponent<TopDownConstraint>();
+            height.topDownHeight = 1;
+            EngineHost.Step(60);
+            Assert.True(height.IsTouchingGround); // the failed leap lets it fall again
 
             // mining the wall beside it cracks the block until it breaks
             var block = new BlockPosition(0, -3);

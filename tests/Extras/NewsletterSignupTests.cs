@@ -30,10 +30,17 @@ namespace BelowTheStone.Tests
             base.Dispose();
         }
 
+        // A valid address is answered once the post is done, so frames run until the label is set.
         private string Send(string address)
         {
+            signup.labelInfo.text = "";
             signup.input.text = address;
             signup.Signup();
+            for (int i = 0; i < 500 && signup.labelInfo.text == ""; i++)
+            {
+                Thread.Sleep(10);
+                EngineHost.Step();
+            }
             return signup.labelInfo.text;
         }
 
@@ -80,7 +87,7 @@ namespace BelowTheStone.Tests
         public void AFailedSendTakesTheCodesErrorPath()
         {
             service.Dispose();
-            Assert.StartsWith("Thank you", Send("miner@example.org"));
+            Assert.StartsWith("Signing up failed", Send("miner@example.org"));
             Assert.Empty(service.Subscribers);
         }
     }

@@ -1,4 +1,5 @@
 // J9 Crafting at the blacksmith (BlacksmithCraftingUI) and the alchemist (AlchemyCraftingUI).
+using BelowTheStone.InventorySystem;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -14,8 +15,8 @@ namespace BelowTheStone.Tests
             ItemType herb = Item("herb", 1), potion = Item("potion", 8);
             var hidden = Recipe("hidden_sword", "blacksmith", sword, 1, (1, coal));
             Set(hidden, "isHidden", true);
-            World(iron, coal, sword, axe, herb, potion, hidden,
-                Recipe("sword", "blacksmith", sword, 1, (2, iron), (1, coal)),
+            var swordRecipe = Recipe("sword", "blacksmith", sword, 1, (2, iron), (1, coal));
+            World(iron, coal, sword, axe, herb, potion, hidden, swordRecipe,
                 Recipe("axe", "blacksmith", axe, 1, (6, iron)),
                 Recipe("broken", "blacksmith", axe, 1),
                 Recipe("potion", "alchemy", potion, 2, (3, herb)));
@@ -56,6 +57,9 @@ namespace BelowTheStone.Tests
             Assert.Equal(1, Count(Bank, iron));
             Assert.Equal(4, Count(Bank, coal));
             Assert.Equal(new[] { "Axe", "Sword" }, RecipeNames(smith)); // none craftable now, by name
+
+            // A recipe short of its first ingredient is not paid for, though its last one is there.
+            Assert.False(InventoryUtil.RemoveRecipeIngredients(Bag, Bank, swordRecipe));
 
             // The alchemist lists only its own recipe, and makes 2 potions per 3 herbs.
             smith.gameObject.SetActive(false);

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using BelowTheStone.LevelSystem;
 using BelowTheStone.LevelSystem.Structures;
+using BelowTheStone.Util;
 using UnityEngine;
 using Xunit;
 
@@ -56,6 +57,27 @@ namespace BelowTheStone.Tests
             string first = Snapshot(level);
             Assert.Equal(first, Snapshot(Generate(layer, 8, 12345)));
             Assert.NotEqual(first, Snapshot(Generate(layer, 8, 999)));
+        }
+
+        [Fact]
+        public void WallOnlyEntityOfABiome_IsPlacedOnExposedWallFaces()
+        {
+            var torch = LevelContent.Asset<PlaceableEntityType>(("nameID", "wall_torch"), ("placeableZone", PlaceableZone.Wall),
+                ("entityPrefabVariants", new List<GameObject> { new GameObject("Wall Torch") }));
+            var placement = new BiomeEntitySpawnData.EntityPlacementUniform();
+            Set(placement, "placementDensity", 1f);
+            Set(placement, "entityPool", new List<WeightValuePair<EntityType>> { new WeightValuePair<EntityType>(torch, 1f) });
+            var spawns = new BiomeEntitySpawnData();
+            Set(spawns, "uniformEntityPlacements", new List<BiomeEntitySpawnData.EntityPlacementUniform> { placement });
+            var biome = LevelContent.Asset<BiomeType>(("mainBlock", LevelContent.Get<BlockType>("dead_dirt")), ("entitySpawnData", spawns));
+            CaveLayer layer = Layer();
+            Set(layer, "biomes", new List<BiomeGenerationInfo> { new BiomeGenerationInfo { biome = LevelContent.Loaded(biome), offset = 0, width = 1, scale = 1 } });
+
+            Level level = Generate(LevelContent.Loaded(layer), 8, 12345);
+            var torches = level.levelGrid.ChunkData.SelectMany(c => c.EntityList).Where(e => e.EntityType == torch).ToList();
+            Assert.NotEmpty(torches);
+            Assert.All(torches, e => Assert.False(level.GetTile(new BlockPosition(e.Position)).BlockState.IsAir));
+            Assert.All(torches, e => Assert.NotNull(e.NewEntityProperties.Get<PlacedSurfaceNormal>("surface_normal")));
         }
 
         [Fact]

@@ -97,6 +97,7 @@ namespace BelowTheStone.Ai
         {
             if(!targetInRange)
             {
+                topDownConstraint.HoldPosition = false;
                 return TaskStatus.Failure;
             }
             leapPath += Time.deltaTime * leapSpeed.Value;

@@ -37,7 +37,7 @@ namespace BelowTheStone.InventorySystem
 
                 if (GetItemCount(inventory, ingredientType) >= ingredient.ItemCount * count)
                 {
-                    result = inventory.RemoveItems(ingredientType, ingredient.ItemCount * count);
+                    result &= inventory.RemoveItems(ingredientType, ingredient.ItemCount * count);
                 }
                 else if (GetItemCount(inventory, ingredientType) + GetItemCount(backupInventory, ingredientType) >= ingredient.ItemCount * count)
                 {
@@ -45,7 +45,7 @@ namespace BelowTheStone.InventorySystem
                     // GetItemCount would return 0 afterwards.
                     int remainder = ingredient.ItemCount * count - GetItemCount(inventory, ingredientType);
                     inventory.RemoveItems(ingredientType, GetItemCount(inventory, ingredientType));
-                    result = backupInventory.RemoveItems(ingredientType, remainder);
+                    result &= backupInventory.RemoveItems(ingredientType, remainder);
                 }
                 else
                 {

@@ -13,7 +13,8 @@ namespace BelowTheStone.LevelSystem.LevelGen
             foreach (var block in LevelUtil.IterateLevel(level)) {
                 BlockTileData tile = level.GetTile(block);
 
-                if (!IsTileSafeForEntityPlacement(tile))
+                // a wall tile goes on: wall-placed entities are placed on its exposed faces
+                if (tile.BlockState.IsAir && !IsTileSafeForEntityPlacement(tile))
                     continue;
 
                 var biome = ChooseBiome(level, tile.Biome, block, rand);
@@ -40,7 +41,7 @@ namespace BelowTheStone.LevelSystem.LevelGen
                             if (entotype as PlaceableEntityType is var ent && ent != null) {
                                 TrySpawnPlacedEntity(level, rand, block, tile, ent);
                             }
-                            else {
+                            else if (IsTileSafeForEntityPlacement(tile)) {
                                 LevelUtil.CreateEntity(entotype, spawnPos);
                             }
                         }
@@ -80,7 +81,7 @@ namespace BelowTheStone.LevelSystem.LevelGen
                                 rand.Next(3));
 
                             var spawnTile = level.GetTile(spawnBlock);
-                            if (!IsTileSafeForEntityPlacement(spawnTile))
+                            if (spawnTile.BlockState.IsAir && !IsTileSafeForEntityPlacement(spawnTile))
                                 continue;
 
 
@@ -92,7 +93,7 @@ namespace BelowTheStone.LevelSystem.LevelGen
                                 if (entType as PlaceableEntityType is var ent && ent != null) {
                                     TrySpawnPlacedEntity(level, rand, spawnBlock, spawnTile, ent);
                                 }
-                                else {
+                                else if (IsTileSafeForEntityPlacement(spawnTile)) {
                                     LevelUtil.CreateEntity(entType, spawnPosition);
                                 }
                             }
