@@ -44,21 +44,11 @@ namespace BelowTheStone.Tests
             return signup.labelInfo.text;
         }
 
-        // The post runs off the game's thread, so the service is given a few seconds to record it.
-        private string[] Posted(int count)
-        {
-            for (int i = 0; i < 500 && service.Subscribers.Length < count; i++)
-            {
-                Thread.Sleep(10);
-            }
-            return service.Subscribers;
-        }
-
         [Fact]
         public void ValidAddressIsPostedAndThanked()
         {
             Assert.StartsWith("Thank you for signing up", Send("miner@example.org"));
-            Assert.Equal(new[] { "miner@example.org" }, Posted(1));
+            Assert.Equal(new[] { "miner@example.org" }, service.Subscribers);
         }
 
         [Fact]
@@ -78,7 +68,7 @@ namespace BelowTheStone.Tests
                 Send("miner" + i + "@example.org");
             }
             Assert.StartsWith("Spam limit exceeded", Send("late@example.org"));
-            Assert.Equal(10, Posted(10).Length);
+            Assert.Equal(10, service.Subscribers.Length);
             EngineHost.Step(60 * 21);
             Assert.StartsWith("Thank you", Send("late@example.org"));
         }
